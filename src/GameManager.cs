@@ -47,7 +47,7 @@ public class GameManager : Singleton<GameManager>
 		public bool LoveIsActivatedInMachine;
 		public bool FireCupIsReadyInMachine;
 		public bool LoveCupIsReadyInMachine;
-		public bool FirstTimeOnScreen;
+		public bool FirstTimeOnScreen = true;
 		public bool TookPepperFromMachine;
 		public bool TookPepper2;
 		public bool TookWorm;

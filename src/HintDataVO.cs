@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class HintDataVO {
 	public enum STATE{ NoActive, WaitingForActivation, Active};
-	public enum TYPE{Rounded, Regular};
+	public enum TYPE{Rounded, Regular, Side};
 	public GameObject obj;
 	public float angle;
 	public string screenState;

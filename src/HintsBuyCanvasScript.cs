@@ -61,7 +61,7 @@ public class HintsBuyCanvasScript : PopupBaseScript {
         mHintActionFailMessage = mHintsActionFailed.GetComponentInChildren<Text>();
         // mHintType is set by ShowPopup right after Instantiate, which runs before Start, so the
         // help text matches the requested hint type.
-        if (mHintType == PauseMenuScript.HintTypeEnum.B) {
+        if (mHintType == PauseMenuScript.HintTypeEnum.Binocular) {
             GeneralUtilsScript.ReplaceLocalizedText("HitsBuyStep1HelpText", LangScript.getString("PAUSE_MENU__BUY_B_HINT_EXPLAIN"));
             GameObject.Find("HintsBuyHelpPicImage").SetActive(false);
         }

@@ -170,8 +170,8 @@ public class ItemsManager : Singleton<ItemsManager> {
         // mItemsPanel to already be set by an earlier AddItem.
         for (int i = 0; i < mItemsPanel.transform.childCount; i++) {
             if (mItemsPanel.transform.GetChild(i).name.Equals(itemToMove.ToString())) {
-                // SetAsFirstSibling moves the item to index 0.
-                mItemsPanel.transform.GetChild(i).transform.SetAsFirstSibling();
+                // SetAsLastSibling moves the item to the last index.
+                mItemsPanel.transform.GetChild(i).transform.SetAsLastSibling();
                 break;
             }
         }

@@ -431,7 +431,7 @@ public class PauseMenuScript : MonoBehaviour
 
     /// <summary>
     /// obj must be a HintsBuyCanvasScript.CloseResultEnum; the cast throws on anything else. A
-    /// purchase adds exactly one hint of the type that opened the popup.
+    /// watched video adds exactly one hint of the type that opened the popup.
     /// </summary>
     private void OnBuyPanelClosed(object obj)
     {
@@ -446,7 +446,7 @@ public class PauseMenuScript : MonoBehaviour
             mBHintText.text = GameManager.Instance.playerData.payment.bHintCount.ToString();
             mPicHintText.text = GameManager.Instance.playerData.payment.picHintCount.ToString();
         }
-        else if (closeResult == HintsBuyCanvasScript.CloseResultEnum.Purchased)
+        else if (closeResult == HintsBuyCanvasScript.CloseResultEnum.VideoWatched)
         {
             if (mHintType == HintTypeEnum.Binocular)
             {

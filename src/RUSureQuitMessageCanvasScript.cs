@@ -75,7 +75,7 @@ public class RUSureQuitMessageCanvasScript : PopupBaseScript
     public void OnUIYesButtonPressed()
     {
         AudioManager.Instance.PlayGeneralSound(AudioManager.Sound_general_button_click);
-        AnalyticsUtils.Instance.SendButtonClicked(gameObject.name, AnalyticsUtils.BUTTON__LICENSE_AGREEMENT);
+        AnalyticsUtils.Instance.SendButtonClicked(gameObject.name, AnalyticsUtils.BUTTON__YES);
         // The choice is stored before ClosePopup because the event is only sent later, from
         // DestroyMe.
         mQuitAfterClose = true;
@@ -85,7 +85,7 @@ public class RUSureQuitMessageCanvasScript : PopupBaseScript
     public void OnUINoButtonPressed()
     {
         AudioManager.Instance.PlayGeneralSound(AudioManager.Sound_general_button_click);
-        AnalyticsUtils.Instance.SendButtonClicked(gameObject.name, AnalyticsUtils.BUTTON__PRIVACY_POLICY);
+        AnalyticsUtils.Instance.SendButtonClicked(gameObject.name, AnalyticsUtils.BUTTON__NO);
         mQuitAfterClose = false;
         ClosePopup();
     }

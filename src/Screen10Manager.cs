@@ -330,7 +330,7 @@ public class Screen10Manager : ScreenBaseScript {
             else if (mExitDirection == ExitDirection.Bottom)
             { 
                 Singleton<GameManager>.Instance.screen9State.EnterFrom = GameManager.Screen9State.EnterFromEnum.Top;
-                SendScreenFinishedEvent(false, 10, false);
+                SendScreenFinishedEvent(false, 10, true);
             }
 
         }

@@ -38,6 +38,8 @@ public class ToBeCountinuedCanvasScript : PopupBaseScript
         mSpinnerImage = GameObject.Find("SpinnerImage").GetComponent<Image>();
         mSpinnerImage.enabled = false;
         mEmailInputField = GameObject.Find("EmailInputField").GetComponent<InputField>();
+        mEmailInputField.onValueChanged.AddListener(delegate { OnEmailInputValueChange(); });
+        mSendButton.onClick.AddListener(OnSendEmail);
         mTryAgainButton = GameObject.Find("TryAgainButton");
         mSentResultLine = GameObject.Find("SentResultLine");
         mResultImage = mSentResultLine.GetComponentInChildren<Image>();
