@@ -8,6 +8,7 @@ public class BlockUserCanvasScript : MonoBehaviour
 {
     public void SetMessage(string message)
     {
+        Debug.Log("User blocked: " + message);
         GetComponentInChildren<Text>().text = message;
     }
 }

@@ -13,13 +13,19 @@ public static class SupersonicEvents
 {
     public static event Action<SupersonicPlacement> onRewardedVideoAdRewardedEvent;
 
+    internal static void Reset()
+    {
+        onRewardedVideoAdRewardedEvent = null;
+        Supersonic.Agent.mStarted = false;
+    }
+
     internal static void Rewarded(SupersonicPlacement placement) { onRewardedVideoAdRewardedEvent?.Invoke(placement); }
 }
 
 public class Supersonic
 {
     public static readonly Supersonic Agent = new Supersonic();
-    bool mStarted;
+    internal bool mStarted;
 
     public void start() { mStarted = true; }
 

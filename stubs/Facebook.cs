@@ -26,6 +26,12 @@ namespace Facebook.Unity
 
         public static bool IsInitialized { get; private set; }
 
+        internal static void Reset()
+        {
+            IsInitialized = false;
+            appEvents.Clear();
+        }
+
         public static void Init(InitDelegate onInitComplete)
         {
             IsInitialized = true;

@@ -82,6 +82,12 @@ namespace GooglePlayGames
 
         public static PlayGamesPlatform Instance { get { return sInstance ?? (sInstance = new PlayGamesPlatform()); } }
 
+        internal static void Reset()
+        {
+            sInstance = null;
+            Social.Active = null;
+        }
+
         public static PlayGamesPlatform Activate()
         {
             Social.Active = Instance;

@@ -20,7 +20,7 @@ public static class Player
         {
             server.PointGameAtMe();
             Boot();
-            RunFor(seconds);
+            RunFor(seconds, true);
         }
         Console.WriteLine("Player stopped after " + Time.time.ToString("0.0", CultureInfo.InvariantCulture) + " s");
         return 0;
@@ -31,6 +31,9 @@ public static class Player
     {
         Engine.Reset();
         UnityEngine.Purchasing.UnityPurchasing.ApproveNextPurchase = false;
+        SupersonicEvents.Reset();
+        Facebook.Unity.FB.Reset();
+        GooglePlayGames.PlayGamesPlatform.Reset();
         UnityEngine.SceneManagement.SceneManager.active = "Scene1";
         Application.persistentDataPath = dataPath;
         Engine.sceneLoaded = null;
@@ -54,10 +57,17 @@ public static class Player
         Input.Clear();
     }
 
-    /// <summary>Runs frames for the given seconds of unscaled time, or until Application.Quit.</summary>
-    public static void RunFor(float seconds)
+    /// <summary>
+    /// Runs frames for the given seconds, or until Application.Quit; in real time, each frame waits
+    /// out its step, as a device does (an HTTP answer needs that time to come).
+    /// </summary>
+    public static void RunFor(float seconds, bool realTime = false)
     {
-        for (int frames = (int)Math.Ceiling(seconds / STEP - 1e-3); frames > 0 && !Application.quitRequested; frames--) Frame();
+        for (int frames = (int)Math.Ceiling(seconds / STEP - 1e-3); frames > 0 && !Application.quitRequested; frames--)
+        {
+            Frame();
+            if (realTime) System.Threading.Thread.Sleep((int)(STEP * 1000));
+        }
     }
 
     public static bool QuitRequested { get { return Application.quitRequested; } }

@@ -151,7 +151,8 @@ namespace UnityEngine
                 if (m == null || m.DeclaringType == null) continue;
                 var args = new List<string>();
                 foreach (ParameterInfo p in m.GetParameters()) args.Add(p.ParameterType.Name);
-                lines.Add(m.DeclaringType.Name + ":" + m.Name + "(" + string.Join(", ", args) + ")");
+                Type type = m.DeclaringType;
+                lines.Add((type.IsGenericType ? type.Name : type.FullName) + ":" + m.Name + "(" + string.Join(", ", args) + ")");
             }
             return string.Join("\n", lines) + "\n";
         }
