@@ -37,6 +37,11 @@ public static class Player
         UnityEngine.SceneManagement.SceneManager.active = "Scene1";
         Application.persistentDataPath = dataPath;
         Engine.sceneLoaded = null;
+        Application.systemLanguage = Application.FromCulture(CultureInfo.CurrentUICulture);
+        Application.openedUrls.Clear();
+        UnityEngine.Analytics.Analytics.sent.Clear();
+        GameAnalyticsSDK.GameAnalytics.sent.Clear();
+        GoogleAnalyticsV4.instance.screens.Clear();
     }
 
     /// <summary>Opens the scene with the game's start on it; the scene's other objects are the caller's.</summary>
