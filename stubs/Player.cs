@@ -36,7 +36,6 @@ public static class Player
         GooglePlayGames.PlayGamesPlatform.Reset();
         UnityEngine.SceneManagement.SceneManager.active = "Scene1";
         Application.persistentDataPath = dataPath;
-        Engine.sceneLoaded = null;
         Application.systemLanguage = Application.FromCulture(CultureInfo.CurrentUICulture);
         Application.openedUrls.Clear();
         UnityEngine.Analytics.Analytics.sent.Clear();

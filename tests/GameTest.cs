@@ -118,7 +118,7 @@ public abstract class GameTest : IDisposable
             else if (index == 5) ElevatorRoom(all);
             else if (index == 11) PipesJunction(all);
             else if (index == 36) LastRoom(all);
-            else Obj("Screen" + index, all, typeof(TestScreen)).GetComponent<TestScreen>().index = index;
+            else Obj("TestScreen" + index, all, typeof(TestScreen)).GetComponent<TestScreen>().index = index;
         }
     }
 

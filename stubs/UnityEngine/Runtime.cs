@@ -339,10 +339,11 @@ namespace UnityEngine
                 float before = played[layer];
                 played[layer] = before + Time.deltaTime;
                 if (before >= CALLBACK_TIME || played[layer] < CALLBACK_TIME) continue;
+                string state = states[layer];
                 foreach (string pair in events.Split(';'))
                 {
                     string[] parts = pair.Split(':');
-                    if (parts.Length == 2 && parts[0] == states[layer]) gameObject.SendMessage(parts[1]);
+                    if (parts.Length == 2 && parts[0] == state) gameObject.SendMessage(parts[1]);
                 }
             }
         }
