@@ -24,7 +24,24 @@ public class TestScreen : ScreenBaseScript
         StartCommon();
     }
 
-    public override void OnStartScreen() { started = true; }
+    public int picHint;
+    public int selfHandledHint;
+
+    public override void OnStartScreen()
+    {
+        started = true;
+        CheckHints();
+    }
+
+    public void CheckHints()
+    {
+        CheckPicHintActivation();
+        CheckBHintActivation();
+    }
+
+    public override int GetPicHintIndex(bool activated) { return picHint; }
+
+    public override void HandleSelfPicHint(int picHintIndex) { selfHandledHint = picHintIndex; }
 
     public void Finish(bool needToSaveGame, int nextScreenIndex = -1) { SendScreenFinishedEvent(needToSaveGame, nextScreenIndex); }
 }
@@ -118,7 +135,13 @@ public abstract class GameTest : IDisposable
             else if (index == 5) ElevatorRoom(all);
             else if (index == 11) PipesJunction(all);
             else if (index == 36) LastRoom(all);
-            else Obj("TestScreen" + index, all, typeof(TestScreen)).GetComponent<TestScreen>().index = index;
+            else
+            {
+                GameObject screen = Obj("TestScreen" + index, all);
+                GameObject door = Obj("UIDoorImage", screen, typeof(Image));
+                Obj("DoorHint", door, typeof(Image), typeof(BHintCircleScript));
+                screen.AddComponent<TestScreen>().index = index;
+            }
         }
     }
 
@@ -205,6 +228,9 @@ public abstract class GameTest : IDisposable
     }
 
     /// <summary>The saved progress as a fresh start of the game reads it back.</summary>
+    /// <summary>The mark of a TestScreen, holding its binocular hint.</summary>
+    protected static GameObject Door(int screenIndex) { return Screen(screenIndex).transform.GetChild(0).gameObject; }
+
     protected static PlayerDataVO Saved()
     {
         var data = new PlayerDataVO();
