@@ -1,5 +1,6 @@
 // Stand-in for the store's billing plug-in (not the plug-in): it answers unpaid. Every purchase
 // fails and nothing is restored, unless a test's own call to ApproveNextPurchaseForTest says otherwise.
+// It has no price list; a test may give one with SetPriceForTest.
 using System;
 using System.Collections.Generic;
 
@@ -89,9 +90,17 @@ namespace UnityEngine.Purchasing
         /// <summary>Only a test calls this: the next purchase is approved, as if paid.</summary>
         public static void ApproveNextPurchaseForTest() { ApproveNextPurchase = true; }
 
+        static Store sStore;
+
+        /// <summary>Only a test calls this: the store lists a price for the product.</summary>
+        public static void SetPriceForTest(string productId, string localizedPrice)
+        {
+            sStore.products.WithID(productId).metadata.localizedPriceString = localizedPrice;
+        }
+
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
-            var store = new Store { listener = listener };
+            var store = sStore = new Store { listener = listener };
             store.products.all.AddRange(builder.products);
             listener.OnInitialized(store, store);
         }
