@@ -60,13 +60,11 @@ public abstract class GameTest : IDisposable
         Enumerable.Range(10, 7).ToArray(), Enumerable.Range(17, 11).ToArray(), Enumerable.Range(28, 6).ToArray(), new[] { 34, 35, 36 }
     };
 
-    static readonly string DataUrl = AppConfigurationScript.SERVICE_DATA_URL;
-    static readonly string EmailUrl = AppConfigurationScript.SERVICE_EMAIL_URL;
-
+    /// <summary>No test leaves this machine: the server settings point at a closed local port unless a test's own server answers.</summary>
     protected GameTest()
     {
-        AppConfigurationScript.SERVICE_DATA_URL = DataUrl;
-        AppConfigurationScript.SERVICE_EMAIL_URL = EmailUrl;
+        AppConfigurationScript.SERVICE_DATA_URL = "http://127.0.0.1:1/HelloUser.php";
+        AppConfigurationScript.SERVICE_EMAIL_URL = "http://127.0.0.1:1/GetEmail.php";
         AppConfigurationScript.SHOW_UI_MARKS = false;
         AppConfigurationScript.DEV_SETTINGS_VISIBLE = false;
         Player.Reset(DataPath);
