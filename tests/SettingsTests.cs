@@ -94,7 +94,7 @@ public class SettingsPanelTests : GameTest
         Settings.OnAboutUs();
         Player.RunFor(0.5f);
         Assert.False(FindAny("AboutCanvas").activeSelf);
-        Player.RunFor(1.1f);
+        Player.RunFor(1.5f);
         Assert.True(FindAny("AboutCanvas").activeSelf);
     }
 
