@@ -79,6 +79,7 @@ public class SettingsPanelTests : GameTest
     public void AboutAndMoreGamesActOnlyAfterTheClose()
     {
         Open();
+        Player.RunFor(3);
         Settings.OnRopeClick();
         Player.RunFor(1);
         Settings.OnGetMoreGames();
