@@ -66,7 +66,7 @@ public class PartTwoPopupTests : GameTest
 {
     BuyMoreContentCanvasScript Open()
     {
-        BootScene1();
+        StartAt(10);
         Game.playerData.general.ABNumber = 3;
         UnityPurchasing.SetPriceForTest(Constants.IAP_GAME_PART_2, "$2.99");
         Object.Instantiate(Resources.Load("BuyMoreContentCanvas"));
@@ -94,10 +94,7 @@ public class PartTwoPopupTests : GameTest
     [Fact]
     public void AnUnpaidPurchaseGoesBackToTheMainMenu()
     {
-        StartAt(10);
-        Object.Instantiate(Resources.Load("BuyMoreContentCanvas"));
-        Player.RunFor(0.6f + Animator.CALLBACK_TIME);
-        Find<BuyMoreContentCanvasScript>().UIOnBuyButtonPressed();
+        Open().UIOnBuyButtonPressed();
         Player.RunFor(Animator.CALLBACK_TIME + 2);
         Assert.Null(Find<BuyMoreContentCanvasScript>());
         Assert.False(Saved().payment.part2Open);
@@ -121,10 +118,7 @@ public class PartTwoPopupTests : GameTest
     [Fact]
     public void TheMainMenuButtonLeavesThePopup()
     {
-        StartAt(10);
-        Object.Instantiate(Resources.Load("BuyMoreContentCanvas"));
-        Player.RunFor(0.6f + Animator.CALLBACK_TIME);
-        Find<BuyMoreContentCanvasScript>().UIGoToMainMenu();
+        Open().UIGoToMainMenu();
         Player.RunFor(Animator.CALLBACK_TIME + 2);
         Assert.Equal(0, ScreensManager.Instance.currentScreen);
     }
