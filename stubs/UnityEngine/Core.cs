@@ -48,7 +48,7 @@ namespace UnityEngine
 
         public static Object Instantiate(Object original)
         {
-            return Prefab.Build(((GameObject)original).m_PrefabPath, true);
+            return Prefab.Build(((GameObject)original).m_PrefabPath);
         }
 
         public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }

@@ -229,7 +229,7 @@ namespace UnityEngine
     {
         static Dictionary<string, Type> types;
 
-        internal static GameObject Build(string file, bool inScene)
+        internal static GameObject Build(string file)
         {
             var doc = new XmlDocument();
             doc.Load(file);
@@ -246,11 +246,7 @@ namespace UnityEngine
         {
             var go = new GameObject(element.GetAttribute("name"), false);
             go.m_ActiveSelf = element.GetAttribute("active") != "false";
-            if (parent != null)
-            {
-                parent.transform.m_Children.Add(go.transform);
-                typeof(Transform).GetField("m_Parent", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(go.transform, parent.transform);
-            }
+            if (parent != null) go.transform.SetParent(parent.transform, false);
             foreach (XmlNode node in element.ChildNodes)
             {
                 if (!(node is XmlElement child)) continue;
