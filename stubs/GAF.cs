@@ -40,8 +40,6 @@ namespace GAF.Core
 
         public event Action<IGAFMovieClip> on_stop_play;
 
-        public bool isPlaying() { return mPlaying; }
-
         /// <summary>Sets the sequence and, unless told not to, plays it from its start.</summary>
         public void setSequence(string sequenceName, bool autoPlay = true)
         {

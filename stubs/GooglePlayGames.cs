@@ -96,8 +96,7 @@ namespace GooglePlayGames
 
         public ILocalUser localUser { get { return this; } }
         public bool authenticated { get { return mClient.IsAuthenticated(); } }
-        public void Authenticate(Action<bool> callback) { Authenticate(callback, false); }
-        public void Authenticate(Action<bool> callback, bool silent) { mClient.Authenticate(callback, silent); }
+        public void Authenticate(Action<bool> callback) { mClient.Authenticate(callback, false); }
         public void SignOut() { mClient.SignOut(); }
         public void ShowAchievementsUI() { mClient.ShowAchievementsUI(); }
     }

@@ -51,8 +51,6 @@ namespace UnityEngine
             return Prefab.Build(((GameObject)original).m_PrefabPath);
         }
 
-        public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
-
         public static Object FindObjectOfType(Type type)
         {
             foreach (GameObject go in Engine.AllObjects())

@@ -407,27 +407,23 @@ namespace UnityEngine
         public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
     }
 
-    /// <summary>An HTTP request handed on to System.Net.Http; POST when a form is given.</summary>
-    public sealed class WWW : IDisposable
+    /// <summary>An HTTP POST of the form, handed on to System.Net.Http.</summary>
+    public sealed class WWW
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
         volatile bool mDone;
 
-        public string url { get; private set; }
         public string text { get; private set; } = string.Empty;
         public string error { get; private set; }
         public bool isDone { get { return mDone; } }
 
-        public WWW(string url) : this(url, null) { }
-
         public WWW(string url, WWWForm form)
         {
-            this.url = url;
             System.Threading.Tasks.Task.Run(async () =>
             {
                 try
                 {
-                    HttpResponseMessage response = form == null ? await client.GetAsync(url) : await client.PostAsync(url, new FormUrlEncodedContent(form.fields));
+                    HttpResponseMessage response = await client.PostAsync(url, new FormUrlEncodedContent(form.fields));
                     text = await response.Content.ReadAsStringAsync();
                     if (!response.IsSuccessStatusCode) error = (int)response.StatusCode + " " + response.ReasonPhrase;
                 }
@@ -441,7 +437,5 @@ namespace UnityEngine
 
         /// <summary>Form encoding: a space becomes '+'.</summary>
         public static string EscapeURL(string s) { return System.Net.WebUtility.UrlEncode(s); }
-
-        public void Dispose() { }
     }
 }
