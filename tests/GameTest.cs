@@ -103,6 +103,9 @@ public abstract class GameTest : IDisposable
 
     protected static bool IsPlaying(Animator animator, int layer, string state) { return animator.GetCurrentAnimatorStateInfo(layer).IsName(state); }
 
+    /// <summary>AudioManager's channels 1 to 3 are 0 to 2; 3 is the background music.</summary>
+    protected static AudioSource Channel(int i) { return AudioManager.Instance.gameObject.GetComponents<AudioSource>()[i]; }
+
     protected static PauseMenuScript Menu { get { return Find<PauseMenuScript>(); } }
 
     /// <summary>The game as the player opens it: Scene1 with its two screens, the opening screen started.</summary>

@@ -4,8 +4,6 @@ using Xunit;
 
 public class PauseMenuTests : GameTest
 {
-    static AudioSource Channel(int i) { return AudioManager.Instance.gameObject.GetComponents<AudioSource>()[i]; }
-
     [Fact]
     public void PauseFreezesTimeAndSoundsAndContinueRestoresThem()
     {

@@ -40,8 +40,6 @@ public class ItemsTests : GameTest
 
 public class AudioTests : GameTest
 {
-    static AudioSource Channel(int i) { return AudioManager.Instance.gameObject.GetComponents<AudioSource>()[i]; }
-
     [Fact]
     public void GeneralScreenAndPipesClipsPlayOnTheirChannels()
     {

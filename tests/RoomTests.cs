@@ -115,7 +115,7 @@ public class PipesJunctionTests : GameTest
         Assert.Equal(next, ScreensManager.Instance.currentScreen);
         if (next == 10) Assert.Equal(GameManager.Screen9State.EnterFromEnum.Top, Game.screen9State.EnterFrom);
         if (next == 13) Assert.Equal(GameManager.Screen12State.EnterFromEnum.Left, Game.screen12State.EnterFrom);
-        Assert.True(AudioManager.Instance.gameObject.GetComponents<AudioSource>()[3].isPlaying);
+        Assert.True(Channel(3).isPlaying);
     }
 
     [Fact]

@@ -119,7 +119,7 @@ public class OpeningMenuTests : GameTest
         Assert.True(FindAny("SoundOffButton").activeSelf);
         Opening.OnUISoundOffPressed();
         Assert.True(Saved().general.mSoundsEnabled);
-        Assert.True(AudioManager.Instance.gameObject.GetComponents<AudioSource>()[3].isPlaying);
+        Assert.True(Channel(3).isPlaying);
     }
 
     [Fact]
