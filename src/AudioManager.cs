@@ -613,36 +613,33 @@ public class AudioManager : Singleton<AudioManager>
 
 
     /// <summary>
-    /// The flag is cleared even when sounds are off, so turning sounds back on does not resume this
-    /// clip.
+    /// The flag is cleared only when the clip is resumed, so a clip paused while sounds are off
+    /// comes back on a Continue once they are on again.
     /// </summary>
     public void ContinueSound()
     {
-        if (mSound1IsPaused == true)
+        if (mSound1IsPaused == true && Singleton<GameManager>.Instance.playerData.general.soundsEnabled)
         {
             mSound1IsPaused = false;
-            if(Singleton<GameManager>.Instance.playerData.general.soundsEnabled)
-                soundsAudioSource.UnPause();
+            soundsAudioSource.UnPause();
         }
     }
 
     public void ContinueSound2()
     {
-        if (mSound2IsPaused == true)
+        if (mSound2IsPaused == true && Singleton<GameManager>.Instance.playerData.general.soundsEnabled)
         {
             mSound2IsPaused = false;
-            if (Singleton<GameManager>.Instance.playerData.general.soundsEnabled)
-                soundsAudioSource2.UnPause();
+            soundsAudioSource2.UnPause();
         }
     }
 
     public void ContinueSound3()
     {
-        if (mSound3IsPaused == true)
+        if (mSound3IsPaused == true && Singleton<GameManager>.Instance.playerData.general.soundsEnabled)
         {
             mSound3IsPaused = false;
-            if (Singleton<GameManager>.Instance.playerData.general.soundsEnabled)
-                soundsAudioSource3.UnPause();
+            soundsAudioSource3.UnPause();
         }
     }
 

@@ -92,10 +92,10 @@ public class IntroMovieScreenManager : ScreenBaseScript
     }
 
     /// <summary>
-    /// Running coroutines are not stopped here. MoviePart5 can still send a second timing and
-    /// finished event if the screen object stays alive.
+    /// Stops the movie's coroutines, so MoviePart5 cannot send a second timing and finished event.
     /// </summary>
     public void OnSkipMovie() {
+        StopAllCoroutines();
         mSkipCanvas.SetActive(false);
         // Elapsed time since OnStartScreen, cast to whole seconds. For example, 7.9 seconds is
         // sent as 7.

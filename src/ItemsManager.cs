@@ -215,16 +215,16 @@ public class ItemsManager : Singleton<ItemsManager> {
     
     // Return all items
     public GAME_ITEMS[] GetAllItems() {
-        // Order follows Dictionary enumeration, which is not guaranteed to be insertion order.
-        GAME_ITEMS[] returnItems = new GAME_ITEMS[items.Count];
-
-        int index = 0;
-        // Get key collection
-        foreach (var key in items) {
-            returnItems[index] = key.Key;
-            index++;
+        // Order follows the icons under ItemsPanel; an icon removed this frame is no longer listed.
+        List<GAME_ITEMS> returnItems = new List<GAME_ITEMS>();
+        for (int i = 0; mItemsPanel != null && i < mItemsPanel.transform.childCount; i++) {
+            foreach (var key in items) {
+                if (key.Value == mItemsPanel.transform.GetChild(i).gameObject) {
+                    returnItems.Add(key.Key);
+                }
+            }
         }
-        return returnItems;
+        return returnItems.ToArray();
     }
     
     // Add items from list

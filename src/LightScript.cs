@@ -33,8 +33,10 @@ public class LightScript: MonoBehaviour{
 	public void SwitchLight(bool switchOn) {
 		mSwitchOn = switchOn;
 		mSwitchTimeCount = SWITCH_TIME;
+		// Each switch stops the flicker and any change under way; only a switch-on starts it again.
+		StopAllCoroutines();
+		mLightChaneTimeCount = 0;
 		if (mSwitchOn) {
-			// Switching off does not stop this coroutine, and each switch-on starts another one.
 			StartCoroutine(MakeLightEffect());
 		}
 	}

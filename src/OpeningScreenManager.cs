@@ -108,8 +108,8 @@ public class OpeningScreenManager: ScreenBaseScript {
 				OnUIBackPressed();
 			}
 			else if (!mSettingsCanvasScript.SettingsAreOpen && !GameManager.Instance.popupsManager.RUSureExitPopupOpen) {
-				// This listener is removed in OnRUSurePopupClosed. Each Escape press that reaches
-				// here adds it again before the popup shows.
+				// This listener is removed in OnRUSurePopupClosed. The prompt's open flag stays set
+				// until it is gone, so it is added once per prompt.
 				EventManagerScript.Instance.StartListening("event__quitAfterClose", OnRUSurePopupClosed);
 				RUSureQuitMessageCanvasScript.ShowPopup();
 			}
@@ -311,9 +311,8 @@ public class OpeningScreenManager: ScreenBaseScript {
 
 	public void OnUIShowSettings() {
 		mDevSettingsCounter++;
-		// The counter is never reset, so from the fifth tap on, every tap calls PrepareDevSettings
-		// again and adds one more listener per button.
-		if (AppConfigurationScript.DEV_SETTINGS_VISIBLE && mDevSettingsCounter > 4) {
+		// Only the fifth tap opens and prepares the panel, so each button gets one listener.
+		if (AppConfigurationScript.DEV_SETTINGS_VISIBLE && mDevSettingsCounter == 5) {
 			mSettingsPanel.SetActive(true);
 			GameObject lBuyPart2Object = GameObject.Find("BuyPart2");
 			if (lBuyPart2Object != null) {

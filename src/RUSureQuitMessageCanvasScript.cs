@@ -52,7 +52,6 @@ public class RUSureQuitMessageCanvasScript : PopupBaseScript
 
     void ClosePopup()
     {
-        GameManager.Instance.popupsManager.RUSureExitPopupOpen = false;
         var animator = GetComponent<Animator>();
         animator.Play("RUSureQuitMessageHideAnimation");
 
@@ -66,6 +65,8 @@ public class RUSureQuitMessageCanvasScript : PopupBaseScript
 
     void DestroyMe()
     {
+        // The open flag stays set until here, so Back during the hide opens no second question.
+        GameManager.Instance.popupsManager.RUSureExitPopupOpen = false;
         // The event is raised before Destroy, so listeners read mQuitAfterClose while the popup
         // still exists.
         EventManagerScript.Instance.TriggerEvent("event__quitAfterClose", mQuitAfterClose);

@@ -108,7 +108,8 @@ public class ScreenBaseScript : MonoBehaviour
     }
 
     /// <summary>
-    /// After HINTS_NOTICE_BLINK_TIME_SEC seconds without a press, the active hint buttons blink.
+    /// After HINTS_NOTICE_BLINK_TIME_SEC seconds without a press, the active hint buttons blink and,
+    /// on a screen with hints, the hints reminder shows.
     /// </summary>
     private void Update()
     {
@@ -123,6 +124,7 @@ public class ScreenBaseScript : MonoBehaviour
             {
                 mTimeWithoutPress = 0;
                 ScreensManager.Instance.BlinkHints();
+                if (!DoNotShowHints) ScreensManager.Instance.ShowHintsReminder();
             }
         }
     }

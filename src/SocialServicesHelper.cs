@@ -3,7 +3,7 @@ using UnityEngine.SocialPlatforms;
 
 /// <summary>
 /// Google Play Games through Social, which PlayGamesPlatform.Activate makes that platform. Each
-/// sign-in ends with event_socialSigninComplete carrying its result.
+/// sign-in ends with event_socialSigninComplete carrying its result; a sign-out raises it with false.
 /// </summary>
 public class SocialServicesHelper : Singleton<SocialServicesHelper>
 {
@@ -23,6 +23,7 @@ public class SocialServicesHelper : Singleton<SocialServicesHelper>
     public void SignOut()
     {
         GooglePlayGames.PlayGamesPlatform.Instance.SignOut();
+        Singleton<EventManagerScript>.Instance.TriggerEvent("event_socialSigninComplete", false);
     }
 
     public bool IsAuthenticated()

@@ -101,6 +101,9 @@ public abstract class GameTest : IDisposable
 
     protected static void Press(GameObject mark) { mark.GetComponent<Button>().onClick.Invoke(); }
 
+    /// <summary>The player's press on a view's button: only a shown button can be pressed.</summary>
+    protected static void Press(string button) { Press(GameObject.Find(button)); }
+
     protected static bool IsPlaying(Animator animator, int layer, string state) { return animator.GetCurrentAnimatorStateInfo(layer).IsName(state); }
 
     /// <summary>AudioManager's channels 1 to 3 are 0 to 2; 3 is the background music.</summary>

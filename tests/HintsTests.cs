@@ -27,12 +27,12 @@ public class PauseMenuTests : GameTest
     public void TheSoundToggleIsSavedAndRelabelled()
     {
         StartAt(3);
-        Menu.OnPuasePressed();
-        Menu.OnSoundPressed();
+        Press("PausePressImage");
+        Press("PauseSoundButton");
         Assert.False(Saved().general.mSoundsEnabled);
         Assert.Equal(LangScript.getString("PAUSE_MENU__SOUND_OFF"), TextOf("SoundText"));
         Assert.Same(Resources.Load<Sprite>("sound_off"), FindAny("SoundImage").GetComponent<Image>().sprite);
-        Menu.OnSoundPressed();
+        Press("PauseSoundButton");
         Assert.True(Saved().general.mSoundsEnabled);
         Assert.Equal(LangScript.getString("PAUSE_MENU__SOUND_ON"), TextOf("SoundText"));
     }
@@ -62,7 +62,6 @@ public class PauseMenuTests : GameTest
         Player.RunFor(1.1f);
         Assert.True(IsPlaying(menu, 3, "HintBNoticeAnimation"));
         Assert.False(IsPlaying(menu, 4, "HintPicNoticeAnimation"));
-        ScreensManager.Instance.ShowHintsReminder();
         Assert.True(IsPlaying(menu, 5, "HintsReminderShow"));
     }
 
@@ -88,7 +87,7 @@ public class HintsTests : GameTest
         Player.RunFor(1);
         Image hint = Door(3).transform.GetChild(0).gameObject.GetComponent<Image>();
         Assert.False(hint.enabled);
-        Menu.OnBinocularHintPressed();
+        Press("BHintImage");
         Player.Frame();
         Assert.Equal(0, Saved().payment.bHintCount);
         Assert.Equal("0", TextOf("BHintText"));
@@ -104,13 +103,13 @@ public class HintsTests : GameTest
         StartAt(3);
         Screen(3).picHint = HintsManager.SCREEN4__HALF_SOLUTION;
         Screen(3).CheckHints();
-        Menu.OnPicHintPressed();
+        Press("PicHintImage");
         Assert.Equal(0, Saved().payment.picHintCount);
         Player.RunFor(0.5f);
         PictureHintCanvasScript popup = Find<PictureHintCanvasScript>();
         Assert.Same(Resources.Load<Sprite>("Hints/hint0002"), popup.transform.GetChild(0).GetComponent<Image>().sprite);
         Assert.False(FindAny("PicHintImage").GetComponent<Image>().enabled);
-        popup.OnXButtonClick();
+        Press("XButton");
         Player.RunFor(0.6f);
         Assert.Null(Find<PictureHintCanvasScript>());
         Assert.True(FindAny("PicHintImage").GetComponent<Image>().enabled);
@@ -122,7 +121,7 @@ public class HintsTests : GameTest
         StartAt(3);
         Screen(3).picHint = HintsManager.PIC_HINT_SELF_HANDLED_BASE_ID + 2;
         Screen(3).CheckHints();
-        Menu.OnPicHintPressed();
+        Press("PicHintImage");
         Assert.Equal(HintsManager.PIC_HINT_SELF_HANDLED_BASE_ID + 2, Screen(3).selfHandledHint);
         Assert.Null(Find<PictureHintCanvasScript>());
     }
@@ -132,12 +131,12 @@ public class HintsTests : GameTest
     {
         StartAt(3);
         Game.playerData.payment.bHintCount = 0;
-        Menu.OnBinocularHintPressed();
+        Press("BHintImage");
         Player.RunFor(0.6f);
         HintsBuyCanvasScript popup = Find<HintsBuyCanvasScript>();
         Assert.True(popup.gameObject.activeSelf);
         Assert.False(FindAny("PausePressImage").activeSelf);
-        popup.OnSeeMovieButtonPressed();
+        Press("WatchMovieButton");
         Player.RunFor(0.6f);
 
         Assert.Null(Find<HintsBuyCanvasScript>());
@@ -155,7 +154,7 @@ public class HintsTests : GameTest
         Game.playerData.payment.picHintCount = 0;
         Screen(3).picHint = HintsManager.SCREEN4__IN_ELEVATOR;
         Screen(3).CheckHints();
-        Menu.OnPicHintPressed();
+        Press("PicHintImage");
         Player.RunFor(0.6f);
         Player.PressKey(KeyCode.Escape);
         Player.RunFor(0.6f);

@@ -29,7 +29,8 @@ public class ItemsTests : GameTest
         Assert.False(items.HaveItem(ItemsManager.GAME_ITEMS.S7_Wheel));
         Player.Frame();
         Assert.Equal(new[] { "S31_Coin", "S2_Cup" }, Icons());
-        Assert.Equal(new[] { ItemsManager.GAME_ITEMS.S2_Cup, ItemsManager.GAME_ITEMS.S31_Coin }, items.GetAllItems().OrderBy(i => i));
+        items.AddItem(ItemsManager.GAME_ITEMS.S3_Hammer);
+        Assert.Equal(new[] { ItemsManager.GAME_ITEMS.S31_Coin, ItemsManager.GAME_ITEMS.S2_Cup, ItemsManager.GAME_ITEMS.S3_Hammer }, items.GetAllItems());
 
         items.ClearItems();
         Player.Frame();
@@ -93,6 +94,16 @@ public class AudioTests : GameTest
         Assert.False(Channel(1).isPlaying);
         Assert.NotEqual("popout", Channel(0).lastOneShot?.name);
         Assert.False(Channel(3).isPlaying);
+
+        Game.playerData.general.soundsEnabled = true;
+        audio.PlaySound2(AudioManager.Sound_s4_open, true);
+        audio.PauseAllSounds();
+        Game.playerData.general.soundsEnabled = false;
+        audio.ContinueAllSounds();
+        audio.PauseAllSounds();
+        Game.playerData.general.soundsEnabled = true;
+        audio.ContinueAllSounds();
+        Assert.True(Channel(1).isPlaying);
     }
 }
 
@@ -132,6 +143,9 @@ public class SmallVisualsTests : GameTest
         Assert.Equal(1f, glow.color.a);
         Player.RunFor(3f);
         Assert.InRange(glow.color.a, 0.8f, 1f);
+        lamp.GetComponent<LightScript>().SwitchLight(false);
+        Player.RunFor(4f);
+        Assert.Equal(0f, glow.color.a);
     }
 
     [Fact]

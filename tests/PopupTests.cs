@@ -21,10 +21,10 @@ public class RateUsTests : GameTest
         RateUsCanvasScript popup = Show();
         bool closed = false;
         EventManagerScript.Instance.StartListening("event__wfruclose", o => closed = true);
-        popup.OnNoButtonPressed();
+        Press("NoButton");
         Assert.True(Saved().rateUs.doNotShowAgain);
         Assert.True(FindAny("Step2Image").activeSelf);
-        popup.OnContactUsButtonPressed();
+        Press("ContactUsButton");
         Assert.Equal("mailto:" + AppConfigurationScript.SUPPOT_EMAIL + "?subject=TheOfficeQuest%20game%20feedback", Application.openedUrls[0]);
         Player.RunFor(1.1f);
         Assert.True(closed);
@@ -36,16 +36,16 @@ public class RateUsTests : GameTest
     public void AskLaterKeepsAskingWhileRateAndNeverStopIt()
     {
         RateUsCanvasScript popup = Show();
-        popup.OnYesButtonPressed();
+        Press("YesButton");
         Assert.True(FindAny("Step3Image").activeSelf);
-        popup.OnAskMeLaterButtonPressed();
+        Press("AskMeLaterButton");
         Assert.True(IsPlaying(popup.GetComponent<Animator>(), 0, "RateUsCanvasPopOut2Animation"));
         Player.RunFor(1.1f);
         Assert.False(Game.playerData.rateUs.doNotShowAgain);
 
-        popup = Show();
-        popup.OnYesButtonPressed();
-        popup.OnRateUsButtonPressed();
+        Show();
+        Press("YesButton");
+        Press("RateUsButton");
         Assert.Equal(AppConfigurationScript.RATE_US_ANDROID_URL, Application.openedUrls[0]);
         Assert.True(Saved().rateUs.doNotShowAgain);
     }
@@ -53,9 +53,9 @@ public class RateUsTests : GameTest
     [Fact]
     public void NeverAgainSavesTheFlag()
     {
-        RateUsCanvasScript popup = Show();
-        popup.OnYesButtonPressed();
-        popup.OnNeverAskAgainButtonPressed();
+        Show();
+        Press("YesButton");
+        Press("NeverAgainButton");
         Assert.True(Saved().rateUs.doNotShowAgain);
     }
 }
@@ -63,14 +63,21 @@ public class RateUsTests : GameTest
 public class QuestionPopupTests : GameTest
 {
     [Fact]
-    public void EscapeOnTheOpeningScreenAsksAndYesQuits()
+    public void EscapeOnTheOpeningScreenAsksAndYesQuitsEvenAfterBackDuringAHide()
     {
         BootScene1();
         Player.PressKey(KeyCode.Escape);
         Player.RunFor(0.6f);
-        RUSureQuitMessageCanvasScript popup = Find<RUSureQuitMessageCanvasScript>();
         Assert.Equal(LangScript.getString("RUSURE_MESSAGE__RUSURE"), TextOf("RUSureText"));
-        popup.OnUIYesButtonPressed();
+        Press("NoButton");
+        Player.RunFor(0.1f);
+        Player.PressKey(KeyCode.Escape);
+        Player.RunFor(0.6f);
+        Assert.Null(Find<RUSureQuitMessageCanvasScript>());
+
+        Player.PressKey(KeyCode.Escape);
+        Player.RunFor(0.6f);
+        Press("YesButton");
         Assert.Contains("Design ButtonClick:RUSureQuitMessageCanvas(Clone):Yes = 1", GameAnalyticsSent);
         Player.RunFor(0.6f);
         Assert.True(Player.QuitRequested);
@@ -82,7 +89,7 @@ public class QuestionPopupTests : GameTest
         BootScene1();
         Player.PressKey(KeyCode.Escape);
         Player.RunFor(0.6f);
-        Find<RUSureQuitMessageCanvasScript>().OnUINoButtonPressed();
+        Press("NoButton");
         Assert.Contains("Design ButtonClick:RUSureQuitMessageCanvas(Clone):No = 1", GameAnalyticsSent);
         Player.RunFor(0.6f);
         Assert.Null(Find<RUSureQuitMessageCanvasScript>());
@@ -102,14 +109,14 @@ public class QuestionPopupTests : GameTest
 
         opening.OnUINewGamePressed();
         Player.RunFor(0.6f);
-        Find<NewGameQuestionScript>().UIOnNoPressed();
+        Press("NewGameNoButton");
         Player.RunFor(1.6f);
         Assert.Equal(0, ScreensManager.Instance.currentScreen);
 
         opening.OnUINewGamePressed();
         Player.RunFor(0.6f);
         Assert.True(Game.popupsManager.NewGameQuestionPopupOpen);
-        Find<NewGameQuestionScript>().UIOnYesPressed();
+        Press("NewGameYesButton");
         Player.RunFor(1.6f);
         Assert.Equal(1, ScreensManager.Instance.currentScreen);
         Assert.False(Game.popupsManager.NewGameQuestionPopupOpen);
@@ -126,13 +133,12 @@ public class PrivacyPopupTests : GameTest
         EventManagerScript.Instance.StartListening("event_privacyPopupClosed", o => closed = true);
         Object.Instantiate(Resources.Load("PrivacyPolicyCanvas", typeof(GameObject)));
         Player.RunFor(1.1f);
-        PricavyPolicyScript popup = Find<PricavyPolicyScript>();
         Assert.True(Game.popupsManager.PrivacyPolicyPopupOpen);
         Assert.Equal(LangScript.getString("PRIVACY_POLICY__TEXT"), TextOf("PrivacyPolicyText"));
-        popup.OnUILicenseAgreementButtonPressed();
-        popup.OnUIPrivayPolicyButtonPressed();
+        Press("LicenseAgreementButton");
+        Press("PrivacyPolicyButton");
         Assert.Equal(new[] { AppConfigurationScript.LICENCE_AGREEMENT_URL, AppConfigurationScript.PRIVACY_POLICY_UTL }, Application.openedUrls);
-        popup.OnUIAcceptButtonPressed();
+        Press("AgreeButton");
         Assert.True(closed);
         Assert.False(Game.popupsManager.PrivacyPolicyPopupOpen);
         Player.RunFor(1.1f);

@@ -43,11 +43,10 @@ public class ElevatorRoomTests : GameTest
         Assert.Contains("Design GameFlow:Screen4:15:0", GameAnalyticsSent);
         Player.RunFor(2.1f);
 
-        RateUsCanvasScript rateUs = Find<RateUsCanvasScript>();
-        Assert.NotNull(rateUs);
+        Assert.NotNull(Find<RateUsCanvasScript>());
         Player.RunFor(1.1f);
-        rateUs.OnYesButtonPressed();
-        rateUs.OnAskMeLaterButtonPressed();
+        Press("YesButton");
+        Press("AskMeLaterButton");
         Player.RunFor(1.1f);
         Assert.Equal(6, Saved().general.lastScreenPlayed);
         Player.RunFor(1.1f);
@@ -81,7 +80,7 @@ public class ElevatorRoomTests : GameTest
         Player.RunFor(1.1f);
         Screen4Manager room = Find<Screen4Manager>();
         Assert.Equal(0, room.GetPicHintIndex(false));
-        Menu.OnPicHintPressed();
+        Press("PicHintImage");
         Assert.Equal(1, Game.playerData.payment.picHintCount);
         Assert.Null(Find<PictureHintCanvasScript>());
     }
@@ -152,11 +151,10 @@ public class LastRoomTests : GameTest
         Player.RunFor(7.5f);
         Assert.Null(Find<RateUsCanvasScript>());
         Player.RunFor(1f);
-        RateUsCanvasScript rateUs = Find<RateUsCanvasScript>();
-        Assert.NotNull(rateUs);
+        Assert.NotNull(Find<RateUsCanvasScript>());
         Player.RunFor(1.1f);
-        rateUs.OnNoButtonPressed();
-        rateUs.OnNoThanksButtonPressed();
+        Press("NoButton");
+        Press("NoThanksButton");
         Player.RunFor(1.1f);
         Assert.NotNull(Find<ToBeCountinuedCanvasScript>());
     }

@@ -44,7 +44,7 @@ public class ScreenFlowTests : GameTest
     {
         var pipes = typeof(AudioManager).GetField("pipeSounds", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
         StartAt(10);
-        Assert.Equal(3, ((AudioClip[])pipes.GetValue(AudioManager.Instance)).Length);
+        Assert.Equal(4, ((AudioClip[])pipes.GetValue(AudioManager.Instance)).Length);
         ScreensManager.Instance.SetScreen((int)AppMainConfigurationScript.eSCREENS_INDICES.SCREEN_10);
         Player.RunFor(0.5f);
         Assert.NotNull(pipes.GetValue(AudioManager.Instance));
@@ -60,8 +60,8 @@ public class ScreenFlowTests : GameTest
         Player.RunFor(1.5f);
         ItemsManager.Instance.AddItem(ItemsManager.GAME_ITEMS.S3_Hammer);
         Game.screen10State.FirstTimeOnScreen = false;
-        Menu.OnPuasePressed();
-        Menu.OnMenuPressed();
+        Press("PausePressImage");
+        Press("PauseMenuButton");
         Player.RunFor(2f);
 
         Assert.Equal(1f, Time.timeScale);
@@ -160,7 +160,9 @@ public class OpeningMenuTests : GameTest
         Assert.False(FindAny("SettingsPanel").activeSelf);
         Opening.OnUIShowSettings();
         Assert.True(FindAny("SettingsPanel").activeSelf);
-        Press(FindAny("SettingsButton9"));
+        Opening.OnUIShowSettings();
+        string log = CaptureLog(() => Press(FindAny("SettingsButton9")));
+        Assert.Single(System.Text.RegularExpressions.Regex.Matches(log, "Screen changed from"));
         Player.RunFor(0.5f);
         Assert.Equal(28, ScreensManager.Instance.currentScreen);
     }
@@ -187,12 +189,16 @@ public class IntroMovieTests : GameTest
     }
 
     [Fact]
-    public void SkipGoesToTheNextScreenAndIsReportedOnce()
+    public void SkipInTheLastPartGoesToTheNextScreenAndIsReportedOnce()
     {
         StartAt(1);
+        Player.RunFor(11f);
+        Assert.True(FindAny("FifthPart").activeSelf);
         Find<IntroMovieScreenManager>().OnSkipMovie();
         Player.RunFor(1.5f);
         Assert.Equal(2, ScreensManager.Instance.currentScreen);
         Assert.Single(GameAnalyticsSent, line => line.StartsWith("Design GameFlow:IntroMovie:5:"));
+        Assert.Single(GameAnalyticsSent, line => line.StartsWith("Design ScreenTime:IntroMovie"));
+        Assert.InRange(Game.playerData.general.totalGameTimePlayed, 11f, 13f);
     }
 }

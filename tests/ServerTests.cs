@@ -74,7 +74,7 @@ public class ServerTests : GameTest
             Assert.False(FindAny("EmailLine").activeSelf);
             Assert.Contains("Design ServerSendEmail:True", GameAnalyticsSent);
 
-            popup.OnMainMenuButonPressed();
+            Press("MainMenuButton");
             Player.RunFor(0.6f);
             Assert.Null(Find<ToBeCountinuedCanvasScript>());
             Assert.False(Game.popupsManager.ToBeContinuesPopupOpen);
@@ -94,7 +94,7 @@ public class ServerTests : GameTest
         Assert.Equal(LangScript.getString("TO_BE_CONTINUE__EMAIL_SENT_FAIL"), TextOf("ResultText"));
         Assert.True(FindAny("TryAgainButton").activeSelf);
 
-        Find<ToBeCountinuedCanvasScript>().OnTryAgainButtonPressed();
+        Press("TryAgainButton");
         Assert.True(FindAny("EmailLine").activeSelf);
         Assert.True(FindAny("SendButton").GetComponent<Button>().interactable);
     }

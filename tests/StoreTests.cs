@@ -11,7 +11,7 @@ public class HintsBuyPopupTests : GameTest
         UnityPurchasing.SetPriceForTest("happy_bundle_3a", "$4.99");
         Game.playerData.general.ABNumber = abNumber;
         Game.playerData.payment.bHintCount = 0;
-        Menu.OnBinocularHintPressed();
+        Press("BHintImage");
         Player.RunFor(0.6f);
         return Find<HintsBuyCanvasScript>();
     }
@@ -33,13 +33,13 @@ public class HintsBuyPopupTests : GameTest
     public void AnUnpaidPurchaseShowsTheFailurePanelAndCreditsNothing()
     {
         HintsBuyCanvasScript popup = Open(1);
-        popup.OnBuyPackageButtonPressed();
-        popup.OnBuyPackage2();
+        Press("BuyHintsPackageButton");
+        Press("Package2Button");
         Assert.True(FindAny("HitsActionFailed").activeSelf);
         Assert.False(FindAny("HitsBuyStep2").activeSelf);
-        Assert.Equal(LangScript.getString("PAUSE_MENU__BUY_FAILED_TEXT"), TextOf("HitsBuyFailedText"));
+        Assert.Equal(LangScript.getString("PAUSE_MENU__BUY_FAILED_TEXT"), Assert.Single(FindAny("HitsActionFailed").GetComponentsInChildren<Text>()).text);
         Assert.Equal(0, Game.playerData.payment.bHintCount);
-        popup.OnBuyCloseButtonPressed();
+        Press("HintsBuyCloseButton");
         Player.RunFor(0.6f);
         Assert.Null(Find<HintsBuyCanvasScript>());
     }
@@ -48,9 +48,9 @@ public class HintsBuyPopupTests : GameTest
     public void AnApprovedPurchaseCreditsThatBundlesHintsAndCloses()
     {
         HintsBuyCanvasScript popup = Open(1);
-        popup.OnBuyPackageButtonPressed();
+        Press("BuyHintsPackageButton");
         UnityPurchasing.ApproveNextPurchaseForTest();
-        popup.OnBuyPackage3();
+        Press("Package3Button");
         Player.RunFor(0.6f);
 
         Assert.Null(Find<HintsBuyCanvasScript>());
@@ -78,23 +78,23 @@ public class PartTwoPopupTests : GameTest
     }
 
     [Fact]
-    public void SlidesTurnAndWrapAroundAfterTheTenth()
+    public void SlidesTurnByThemselvesAndWrapAroundAfterTheTenth()
     {
         BuyMoreContentCanvasScript popup = Open();
         Image slide = FindAny("PicImage").GetComponent<Image>();
         Assert.Same(Resources.Load<Sprite>("pic1"), slide.sprite);
-        for (int i = 0; i < 9; i++) popup.OnChangeSlide();
+        Player.RunFor(Animator.CALLBACK_TIME * 9.5f);
         Assert.Same(Resources.Load<Sprite>("pic10"), slide.sprite);
-        popup.OnChangeSlide();
+        Player.RunFor(Animator.CALLBACK_TIME);
         Assert.Same(Resources.Load<Sprite>("pic1"), slide.sprite);
-        Player.RunFor(4.1f);
         Assert.True(IsPlaying(popup.GetComponent<Animator>(), 1, "BuyMoreContentCanvasBlinkAnimation"));
     }
 
     [Fact]
     public void AnUnpaidPurchaseGoesBackToTheMainMenu()
     {
-        Open().UIOnBuyButtonPressed();
+        Open();
+        Press("BuyButton");
         Player.RunFor(Animator.CALLBACK_TIME + 2);
         Assert.Null(Find<BuyMoreContentCanvasScript>());
         Assert.False(Saved().payment.part2Open);
@@ -108,7 +108,7 @@ public class PartTwoPopupTests : GameTest
         bool opened = false;
         EventManagerScript.Instance.StartListening("event__ucPart2P", o => opened = true);
         UnityPurchasing.ApproveNextPurchaseForTest();
-        popup.UIOnBuyButtonPressed();
+        Press("BuyButton");
         Player.RunFor(Animator.CALLBACK_TIME + 0.1f);
         Assert.True(opened);
         Assert.True(Saved().payment.part2Open);
@@ -118,7 +118,8 @@ public class PartTwoPopupTests : GameTest
     [Fact]
     public void TheMainMenuButtonLeavesThePopup()
     {
-        Open().UIGoToMainMenu();
+        Open();
+        Press("GoToMainMenuButton");
         Player.RunFor(Animator.CALLBACK_TIME + 2);
         Assert.Equal(0, ScreensManager.Instance.currentScreen);
     }

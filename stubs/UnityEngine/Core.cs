@@ -223,6 +223,11 @@ namespace UnityEngine
         {
             if (routine != null) routine.done = true;
         }
+
+        public void StopAllCoroutines()
+        {
+            foreach (Coroutine co in Engine.coroutines) if (co.owner == this) co.done = true;
+        }
     }
 
     public class Transform : Component

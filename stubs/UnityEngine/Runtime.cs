@@ -78,7 +78,7 @@ namespace UnityEngine
         /// <summary>This machine installed the game from no store.</summary>
         public static string installerName { get { return string.Empty; } }
         public static string persistentDataPath { get; internal set; } =
-            Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "game-player");
+            Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.DoNotVerify), "game-player");
 
         public static SystemLanguage systemLanguage { get; internal set; } = FromCulture(CultureInfo.CurrentUICulture);
 
@@ -105,7 +105,11 @@ namespace UnityEngine
 
     public static class SystemInfo
     {
-        public static string deviceUniqueIdentifier { get { return Environment.MachineName.GetHashCode().ToString("x8"); } }
+        /// <summary>The same on this machine from one start to the next.</summary>
+        public static string deviceUniqueIdentifier
+        {
+            get { return Convert.ToHexString(System.Security.Cryptography.MD5.HashData(System.Text.Encoding.UTF8.GetBytes(Environment.MachineName))).ToLowerInvariant(); }
+        }
     }
 
     public static class SleepTimeout { public const int NeverSleep = -1; }
@@ -223,7 +227,8 @@ namespace UnityEngine
 
     /// <summary>
     /// Reads a view: GameObject elements (name, active) hold child GameObjects and components, a
-    /// component named by its class with its fields as attributes.
+    /// component named by its class with its fields as attributes. A Button's onClick names the
+    /// method it calls on the view's root when pressed, as a persistent click call does in Unity.
     /// </summary>
     internal static class Prefab
     {
@@ -252,7 +257,11 @@ namespace UnityEngine
                 if (!(node is XmlElement child)) continue;
                 if (child.Name == "GameObject") { Build(child, go); continue; }
                 Component c = go.Attach(TypeOf(child.Name));
-                foreach (XmlAttribute attr in child.Attributes) Set(c, attr.Name, attr.Value);
+                foreach (XmlAttribute attr in child.Attributes)
+                {
+                    if (c is UI.Button button && attr.Name == "onClick") button.onClick.AddListener(() => button.transform.root.gameObject.SendMessage(attr.Value));
+                    else Set(c, attr.Name, attr.Value);
+                }
             }
             return go;
         }
@@ -290,14 +299,16 @@ namespace UnityEngine
 
     /// <summary>
     /// Records the state played on each layer. A view may name, in "events" (State:Method;...),
-    /// the method an animation calls back once that state has played for a second, and in "entry"
-    /// the state that plays when the animator becomes active.
+    /// the method an animation calls back once that state has played for a second, in "loop"
+    /// (State;...) the states that play again at their end, calling back each second, and in
+    /// "entry" the state that plays when the animator becomes active.
     /// </summary>
     public sealed class Animator : Behaviour
     {
         public const float CALLBACK_TIME = 1f;
 
         internal string events = string.Empty;
+        internal string loop = string.Empty;
         internal string entry;
         readonly Dictionary<int, string> states = new Dictionary<int, string>();
         readonly Dictionary<int, float> played = new Dictionary<int, float>();
@@ -336,6 +347,7 @@ namespace UnityEngine
                 played[layer] = before + Time.deltaTime;
                 if (before >= CALLBACK_TIME || played[layer] < CALLBACK_TIME) continue;
                 string state = states[layer];
+                if (Array.IndexOf(loop.Split(';'), state) >= 0) played[layer] -= CALLBACK_TIME;
                 foreach (string pair in events.Split(';'))
                 {
                     string[] parts = pair.Split(':');
