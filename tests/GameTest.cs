@@ -101,7 +101,7 @@ public abstract class GameTest : IDisposable
 
     protected static void Press(GameObject mark) { mark.GetComponent<Button>().onClick.Invoke(); }
 
-    /// <summary>The player's press on a view's button: only a shown button can be pressed.</summary>
+    /// <summary>The player's press on a button or a screen's mark by name: only a shown one can be pressed.</summary>
     protected static void Press(string button) { Press(GameObject.Find(button)); }
 
     protected static bool IsPlaying(Animator animator, int layer, string state) { return animator.GetCurrentAnimatorStateInfo(layer).IsName(state); }

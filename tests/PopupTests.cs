@@ -18,7 +18,7 @@ public class RateUsTests : GameTest
     [Fact]
     public void NoSavesTheNeverFlagAndContactWritesToSupport()
     {
-        RateUsCanvasScript popup = Show();
+        Show();
         bool closed = false;
         EventManagerScript.Instance.StartListening("event__wfruclose", o => closed = true);
         Press("NoButton");

@@ -3,32 +3,30 @@ using Xunit;
 
 public class ElevatorRoomTests : GameTest
 {
-    static void PressMark(string name) { Press(FindAny(name)); }
-
     /// <summary>From the start of the room to the lock's buttons, through the broken lift.</summary>
     void WalkToTheLock()
     {
         StartAt(5);
         Player.RunFor(1.1f);
-        PressMark("UIGoToStairsLeftPositionImage");
+        Press("UIGoToStairsLeftPositionImage");
         Player.RunFor(2.1f);
         Assert.True(FindAny("UIStairsPositionImage").activeSelf);
-        PressMark("UIElevatorPositionImage");
+        Press("UIElevatorPositionImage");
         Player.RunFor(1.1f);
-        PressMark("UIElevatorPositionImage");
+        Press("UIElevatorPositionImage");
         Player.RunFor(1.1f);
         Assert.Equal(HintsManager.SCREEN4__IN_ELEVATOR, Find<Screen4Manager>().GetPicHintIndex(false));
-        PressMark("UIElevatorOutPositionImage");
+        Press("UIElevatorOutPositionImage");
         Player.RunFor(1.1f);
         Assert.False(FindAny("UIElevatorPositionImage").activeSelf);
-        PressMark("UIElevatorGamePositionImage");
+        Press("UIElevatorGamePositionImage");
         Player.RunFor(2.1f);
         Assert.True(FindAny("GameButtonsCanvas").activeSelf);
     }
 
     static void PressLockButton(int button, int times)
     {
-        for (int i = 0; i < times; i++) PressMark("NM_GameButton" + button + "Image");
+        for (int i = 0; i < times; i++) Press("NM_GameButton" + button + "Image");
     }
 
     [Fact]
@@ -67,7 +65,7 @@ public class ElevatorRoomTests : GameTest
         Assert.Equal(HintsManager.SCREEN4__HALF_SOLUTION, room.GetPicHintIndex(false));
         Assert.Contains("Design GameFlow:Screen4:12:0", GameAnalyticsSent);
         Assert.Same(Resources.Load<Sprite>("symbol1"), FindAny("Game0Image").GetComponent<UnityEngine.UI.Image>().sprite);
-        PressMark("NM_GameButtonCloseImage");
+        Press("NM_GameButtonCloseImage");
         Player.RunFor(1.1f);
         Assert.True(FindAny("UIElevatorGamePositionImage").activeSelf);
         Assert.False(FindAny("box4_baked").activeSelf);
@@ -108,7 +106,7 @@ public class PipesJunctionTests : GameTest
         ScreensManager.Instance.SetScreen(11);
         Player.RunFor(1.5f);
         AudioManager.Instance.PlayBackgroundMusicScreen(4);
-        Press(FindAny(arrow));
+        Press(arrow);
         Player.RunFor(2.5f);
 
         Assert.Equal(next, ScreensManager.Instance.currentScreen);

@@ -161,7 +161,7 @@ public class OpeningMenuTests : GameTest
         Opening.OnUIShowSettings();
         Assert.True(FindAny("SettingsPanel").activeSelf);
         Opening.OnUIShowSettings();
-        string log = CaptureLog(() => Press(FindAny("SettingsButton9")));
+        string log = CaptureLog(() => Press("SettingsButton9"));
         Assert.Single(System.Text.RegularExpressions.Regex.Matches(log, "Screen changed from"));
         Player.RunFor(0.5f);
         Assert.Equal(28, ScreensManager.Instance.currentScreen);

@@ -56,7 +56,6 @@ public class ServerTests : GameTest
             Assert.True(RunUntil(() => GameAnalyticsSent.Contains("Design ServerInit:True")));
             UnityEngine.Object.Instantiate(Resources.Load("ToBeContinuedCanvas"));
             Player.RunFor(0.6f);
-            ToBeCountinuedCanvasScript popup = Find<ToBeCountinuedCanvasScript>();
             InputField field = FindAny("EmailInputField").GetComponent<InputField>();
             Button send = FindAny("SendButton").GetComponent<Button>();
 
@@ -64,7 +63,7 @@ public class ServerTests : GameTest
             Assert.False(send.interactable);
             field.text = "player@mail.example";
             Assert.True(send.interactable);
-            send.onClick.Invoke();
+            Press("SendButton");
             Assert.True(FindAny("SpinnerImage").GetComponent<Image>().enabled);
             Assert.True(RunUntil(() => FindAny("SentResultLine").activeSelf));
 
@@ -89,7 +88,7 @@ public class ServerTests : GameTest
         UnityEngine.Object.Instantiate(Resources.Load("ToBeContinuedCanvas"));
         Player.RunFor(0.6f);
         FindAny("EmailInputField").GetComponent<InputField>().text = "player@mail.example";
-        FindAny("SendButton").GetComponent<Button>().onClick.Invoke();
+        Press("SendButton");
         Assert.True(RunUntil(() => FindAny("SentResultLine").activeSelf));
         Assert.Equal(LangScript.getString("TO_BE_CONTINUE__EMAIL_SENT_FAIL"), TextOf("ResultText"));
         Assert.True(FindAny("TryAgainButton").activeSelf);

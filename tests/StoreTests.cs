@@ -32,7 +32,7 @@ public class HintsBuyPopupTests : GameTest
     [Fact]
     public void AnUnpaidPurchaseShowsTheFailurePanelAndCreditsNothing()
     {
-        HintsBuyCanvasScript popup = Open(1);
+        Open(1);
         Press("BuyHintsPackageButton");
         Press("Package2Button");
         Assert.True(FindAny("HitsActionFailed").activeSelf);
@@ -47,7 +47,7 @@ public class HintsBuyPopupTests : GameTest
     [Fact]
     public void AnApprovedPurchaseCreditsThatBundlesHintsAndCloses()
     {
-        HintsBuyCanvasScript popup = Open(1);
+        Open(1);
         Press("BuyHintsPackageButton");
         UnityPurchasing.ApproveNextPurchaseForTest();
         Press("Package3Button");
@@ -104,7 +104,7 @@ public class PartTwoPopupTests : GameTest
     [Fact]
     public void AnApprovedPurchaseOpensPartTwo()
     {
-        BuyMoreContentCanvasScript popup = Open();
+        Open();
         bool opened = false;
         EventManagerScript.Instance.StartListening("event__ucPart2P", o => opened = true);
         UnityPurchasing.ApproveNextPurchaseForTest();
