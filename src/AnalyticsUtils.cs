@@ -189,7 +189,7 @@ public class AnalyticsUtils : Singleton<AnalyticsUtils>
 
     public void Initialize ()
     {
-        Single.TryParse (Application.version, out mVersion);
+        Single.TryParse (Application.version, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out mVersion);
 
         //Device Unique Id
         #if UNITY_ANDROID

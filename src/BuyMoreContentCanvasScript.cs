@@ -87,8 +87,10 @@ public class BuyMoreContentCanvasScript : PopupBaseScript
 	/// </summary>
 	void ClosePopup()
 	{
-		StopCoroutine(mHandleBlinkCoroutine);	
-		StopCoroutine(mHandleClickCoroutine);		
+		if(mHandleBlinkCoroutine != null)
+			StopCoroutine(mHandleBlinkCoroutine);	
+		if(mHandleClickCoroutine != null)
+			StopCoroutine(mHandleClickCoroutine);		
 		Singleton<AudioManager>.Instance.PlayGeneralSound(AudioManager.Sound_general_popout);
 		mAnimator.SetTrigger("StopLightEffect");
 		GetComponent<Animator>().Play("BuyMoreContentCanvasPopOutAnimation",0,0.0f);

@@ -62,6 +62,7 @@ public class HintArrowScript : MonoBehaviour
 			if(mTimeCounter<=0)
 			{
 				mAnimator.Play("ArrowHideAnimation");
+				mIsShown = false;
 				mTimeCounter = 0;
 			}
 		}

@@ -111,7 +111,7 @@ public class PauseMenuScript : MonoBehaviour
         // inactive objects.
         mPausePanel.SetActive(false);
 
-        ShowHintButtons(false,false);
+        ShowHintButtons(mHintBButtonVisible, mHintPicButtonVisible);
     }
 	
 	// Update is called once per frame

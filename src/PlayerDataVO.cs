@@ -126,6 +126,7 @@ public class PlayerDataVO
 			// Basic data
 			GeneralUtilsScript.setBoolValue (xmlDoc ["root"]["general"] ["isFirstTime"], out general.isFirstTime, general.isFirstTime);
 			GeneralUtilsScript.setBoolValue (xmlDoc ["root"]["general"] ["mSoundsEnabled"], out general.mSoundsEnabled, general.mSoundsEnabled);
+			GeneralUtilsScript.setBoolValue (xmlDoc ["root"]["general"] ["mMusicEnabled"], out general.mMusicEnabled, general.mMusicEnabled);
 			GeneralUtilsScript.setIntlValue (xmlDoc ["root"]["general"] ["lastScreenPlayed"], out general.lastScreenPlayed, general.lastScreenPlayed);
 			GeneralUtilsScript.setFloatValue (xmlDoc ["root"]["general"] ["totalGameTimePlayed"], out general.totalGameTimePlayed, general.totalGameTimePlayed);
 			GeneralUtilsScript.setBoolValue (xmlDoc ["root"]["general"] ["fbMinTimeEventSent"], out general.fbMinTimeEventSent, general.fbMinTimeEventSent);
@@ -181,6 +182,9 @@ public class PlayerDataVO
 		el.AppendChild(node);
 		node = doc.CreateNode(XmlNodeType.Element, "mSoundsEnabled", string.Empty);
 		node.InnerText = general.mSoundsEnabled.ToString ();
+		el.AppendChild(node);
+		node = doc.CreateNode(XmlNodeType.Element, "mMusicEnabled", string.Empty);
+		node.InnerText = general.mMusicEnabled.ToString ();
 		el.AppendChild(node);
 		node = doc.CreateNode(XmlNodeType.Element, "lastScreenPlayed", string.Empty);
 		node.InnerText = general.lastScreenPlayed.ToString ();

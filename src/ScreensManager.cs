@@ -687,6 +687,8 @@ public class ScreensManager : Singleton<ScreensManager>
     /// </summary>
     void PrepareNewScene()
     {
+        // A deferred start is consumed here, so the next scene load waits for its own screens.
+        mScreenIsPendingStart = false;
         mAllGameObject = GameObject.Find("All");
         if (mGameMenuCanvas == null)
         {

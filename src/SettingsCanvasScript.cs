@@ -307,7 +307,7 @@ public class SettingsCanvasScript : MonoBehaviour
             UpdateTexts(Singleton<SocialServicesHelper>.Instance.IsAuthenticated());
             // The first real drag marks the rope as used and saves, so the intro bounce does not
             // play again.
-            if (!Singleton<GameManager>.Instance.playerData.general.usedSettingsRope)
+            if (Singleton<GameManager>.Instance.playerData != null && !Singleton<GameManager>.Instance.playerData.general.usedSettingsRope)
             {
                 Singleton<GameManager>.Instance.playerData.general.usedSettingsRope = true;
                 Singleton<GameManager>.Instance.SaveData();

@@ -102,7 +102,7 @@ public class ToBeCountinuedCanvasScript : PopupBaseScript
         Singleton<AudioManager>.Instance.PlayGeneralSound(AudioManager.Sound_general_button_click);
         Singleton<AnalyticsUtils>.Instance.SendButtonClicked(gameObject.name, AnalyticsUtils.BUTTON__SEND_EMAIL);
         Singleton<EventManagerScript>.Instance.StartListening("event__serverTransactionFinished", OnServerEmailSentResult);
-        StartCoroutine(Singleton<ServerUtilsScript>.Instance.SendEmailAddressToServer(mEmailText.text));
+        StartCoroutine(Singleton<ServerUtilsScript>.Instance.SendEmailAddressToServer(mEmailInputField.text));
     }
 
     void OnServerEmailSentResult(object obj)

@@ -38,6 +38,17 @@ public class PauseMenuTests : GameTest
     }
 
     [Fact]
+    public void HintButtonsAskedForBeforeTheMenuStartsShowOnceItStarts()
+    {
+        Game.Initialize();
+        UnityEngine.Object.Instantiate(Resources.Load("GameMenuCanvas"));
+        Menu.ShowHintButtons(true, false);
+        Player.Frame();
+        Assert.True(FindAny("BHintImage").GetComponent<Image>().enabled);
+        Assert.False(FindAny("PicHintImage").GetComponent<Image>().enabled);
+    }
+
+    [Fact]
     public void HintButtonsFadeWhenTheirHintComesAndGoes()
     {
         StartAt(3);
@@ -204,5 +215,6 @@ public class HintVisualsTests : GameTest
         Assert.True(IsPlaying(arrow.GetComponent<Animator>(), 0, "ArrowShowAnimation"));
         Player.RunFor(1.1f);
         Assert.True(IsPlaying(arrow.GetComponent<Animator>(), 0, "ArrowHideAnimation"));
+        Assert.False(arrow.GetComponent<HintArrowScript>().IsShown());
     }
 }

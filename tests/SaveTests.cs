@@ -13,6 +13,7 @@ public class SaveTests : GameTest
         data.general.lastScreenPlayed = 11;
         data.general.totalGameTimePlayed = 123.45f;
         data.general.mSoundsEnabled = false;
+        data.general.musicEnabled = false;
         data.payment.bHintCount = 7;
         data.payment.part2Open = true;
         data.rateUs.doNotShowAgain = true;
@@ -29,6 +30,7 @@ public class SaveTests : GameTest
         Assert.Equal(11, loaded.general.lastScreenPlayed);
         Assert.Equal(123.45f, loaded.general.totalGameTimePlayed);
         Assert.False(loaded.general.mSoundsEnabled);
+        Assert.False(loaded.general.musicEnabled);
         Assert.Equal(data.general.ABNumber, loaded.general.ABNumber);
         Assert.Equal(7, loaded.payment.bHintCount);
         Assert.True(loaded.payment.part2Open);

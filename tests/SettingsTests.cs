@@ -41,6 +41,14 @@ public class SettingsPanelTests : GameTest
         Player.Reset(DataPath);
         Open();
         Assert.Equal(710f, Panel.anchoredPosition.y);
+
+        Player.Reset(DataPath);
+        GooglePlayGames.PlayGamesPlatform.Activate();
+        SettingsCanvas();
+        Player.Frame();
+        Settings = Find<SettingsCanvasScript>();
+        DragRopeTo(450);
+        Assert.Equal(710f, Panel.anchoredPosition.y);
     }
 
     [Fact]
