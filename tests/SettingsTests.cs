@@ -10,6 +10,11 @@ public class SettingsPanelTests : GameTest
     void Open()
     {
         BootScene1();
+        ShowPanel();
+    }
+
+    void ShowPanel()
+    {
         SettingsCanvas();
         Player.Frame();
         Settings = Find<SettingsCanvasScript>();
@@ -44,9 +49,8 @@ public class SettingsPanelTests : GameTest
 
         Player.Reset(DataPath);
         GooglePlayGames.PlayGamesPlatform.Activate();
-        SettingsCanvas();
-        Player.Frame();
-        Settings = Find<SettingsCanvasScript>();
+        ShowPanel();
+        Assert.Equal(840f, Panel.anchoredPosition.y);
         DragRopeTo(450);
         Assert.Equal(710f, Panel.anchoredPosition.y);
     }
