@@ -18,7 +18,7 @@ public class AppConfigurationScript
     public static int NUM_OF_RIDDLES_TO_PASS_IN_SCREEN7 = 4;
 
     //Animation parameters
-    public static float SCREEN11_WHEEL_SPIN_TIME = 2.4F / (float)5;  //The time 1 number in the wheel is present
+    public static float SCREEN11_WHEEL_SPIN_TIME = 2.4F / 5;  //The time 1 number in the wheel is present
 
     /// <summary>
     /// 1200 seconds is 20 minutes.

@@ -777,8 +777,7 @@ public class GameManager : Singleton<GameManager>
 	public void SaveData()
 	{		
 		Debug.Log("Saving data");
-		string playerData = this.playerData.ConvertToXMLStr();
-		LocalStorage.SavePlayerData(playerData);
+		LocalStorage.SavePlayerData(playerData.ConvertToXMLStr());
 	}
 
 	public void LoadData()

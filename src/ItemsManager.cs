@@ -171,7 +171,7 @@ public class ItemsManager : Singleton<ItemsManager> {
         for (int i = 0; i < mItemsPanel.transform.childCount; i++) {
             if (mItemsPanel.transform.GetChild(i).name.Equals(itemToMove.ToString())) {
                 // SetAsLastSibling moves the item to the last index.
-                mItemsPanel.transform.GetChild(i).transform.SetAsLastSibling();
+                mItemsPanel.transform.GetChild(i).SetAsLastSibling();
                 break;
             }
         }
@@ -209,8 +209,7 @@ public class ItemsManager : Singleton<ItemsManager> {
     /* Check for item existance */
     public bool HaveItem(GAME_ITEMS itemToCheck) {
         GameObject item;
-        var res = items.TryGetValue(itemToCheck, out item);
-        return res;
+        return items.TryGetValue(itemToCheck, out item);
     }
     
     // Return all items

@@ -37,7 +37,7 @@ public class RUSureQuitMessageCanvasScript : PopupBaseScript
     /// </summary>
     static public void ShowPopup()
     {
-        GameObject go = Instantiate(Resources.Load("RUSureQuitMessageCanvas", typeof(GameObject))) as GameObject;
+        Instantiate(Resources.Load("RUSureQuitMessageCanvas", typeof(GameObject)));
     }
 
     private void ShowMe()

@@ -30,11 +30,9 @@ public class Screen35Manager : ScreenBaseScript
         mCloudsGAFMovieClip = GameObject.Find("cloud35_baked").GetComponent<GAFBakedMovieClip>();
         mWeeshGAFMovieClip = GameObject.Find("weesh35_baked").GetComponent<GAFBakedMovieClip>();
 
-        // Each time the cloud clip stops, it jumps to a random x in [-4, 4) while keeping its y;
-        // the sequence name read below is not used for the move.
+        // Each time the cloud clip stops, it jumps to a random x in [-4, 4) while keeping its y.
         mCloudsGAFMovieClip.on_stop_play += delegate(IGAFMovieClip movieClip)
         {
-            string seqName = movieClip.sequenceIndexToName(movieClip.getCurrentSequenceIndex());
             float x = UnityEngine.Random.Range(-4.0f, 4.0f);
             mCloudsGAFMovieClip.gameObject.transform.localPosition = new Vector2(x, mCloudsGAFMovieClip.gameObject.transform.localPosition.y);
         };

@@ -172,7 +172,7 @@ public class ScreensManager : Singleton<ScreensManager>
             if (SceneManager.GetActiveScene().name != "Scene1")
             {
                 Debug.Log("We are on scene (" + SceneManager.GetActiveScene().name + "), this is only for debug purpose!!!");
-                mGameMenuCanvas = ((GameObject)Instantiate(Resources.Load("GameMenuCanvas", typeof(GameObject)))) as GameObject;
+                mGameMenuCanvas = (GameObject)Instantiate(Resources.Load("GameMenuCanvas", typeof(GameObject)));
                 mGameMenuCanvasScript = mGameMenuCanvas.GetComponent<PauseMenuScript>();
                 mGameMenuCanvasAnimator = mGameMenuCanvas.GetComponent<Animator>();
                 AppConfigurationScript.SHOW_UI_MARKS = true;
@@ -473,7 +473,7 @@ public class ScreensManager : Singleton<ScreensManager>
         {
             // mScreens[currentScreen] must still be filled here. The old screen is closed before
             // any scene switch.
-            ScreenBaseScript screenScript = (mScreens[currentScreen].GetComponent<ScreenBaseScript>());
+            ScreenBaseScript screenScript = mScreens[currentScreen].GetComponent<ScreenBaseScript>();
             screenScript.OnPrepareToCloseScreen();
             mScreens[currentScreen].SetActive(false);
         }
@@ -589,7 +589,7 @@ public class ScreensManager : Singleton<ScreensManager>
         //hide old screen hints
         SetPicHintActive(false);
         SetBinocularHintActive(false);
-        mCurrentScreenScript = (mScreens[newScreenindex].GetComponent<ScreenBaseScript>());
+        mCurrentScreenScript = mScreens[newScreenindex].GetComponent<ScreenBaseScript>();
         // Resets the scene's "All" root, which a previous screen may have moved.
         mAllGameObject.transform.position = Vector2.zero;
 
@@ -692,7 +692,7 @@ public class ScreensManager : Singleton<ScreensManager>
         mAllGameObject = GameObject.Find("All");
         if (mGameMenuCanvas == null)
         {
-            mGameMenuCanvas = ((GameObject)Instantiate(Resources.Load("GameMenuCanvas", typeof(GameObject)))) as GameObject;
+            mGameMenuCanvas = (GameObject)Instantiate(Resources.Load("GameMenuCanvas", typeof(GameObject)));
             mGameMenuCanvasScript = mGameMenuCanvas.GetComponent<PauseMenuScript>();
             mGameMenuCanvasAnimator = mGameMenuCanvas.GetComponent<Animator>();
         }
