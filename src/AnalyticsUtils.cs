@@ -240,7 +240,7 @@ public class AnalyticsUtils : Singleton<AnalyticsUtils>
 #if UNITY_ANDROID
         GameAnalytics.NewDesignEvent("ScreenStart:" + screenName);
         
-        string characterName = "ScreenStart";
+        string eventName = "ScreenStart";
         Dictionary<string, object> parameters = new Dictionary<string, object>();
 
         parameters.Add("version", mVersion);
@@ -249,7 +249,7 @@ public class AnalyticsUtils : Singleton<AnalyticsUtils>
         parameters.Add("name", screenName);
         parameters.Add("AB", Singleton<GameManager>.Instance.playerData.general.ABNumber);
 
-        UnityEngine.Analytics.Analytics.CustomEvent(characterName, parameters);
+        UnityEngine.Analytics.Analytics.CustomEvent(eventName, parameters);
 
         if (GoogleAnalyticsV4.instance != null) 
         {
@@ -263,7 +263,7 @@ public class AnalyticsUtils : Singleton<AnalyticsUtils>
     {
         GameAnalytics.NewDesignEvent("ScreenTime:" + screenName, interval);
         
-        string characterName = "ScreenTime";
+        string eventName = "ScreenTime";
 
         Dictionary<string, object> parameters = new Dictionary<string, object>();
         parameters.Add("version", mVersion);
@@ -273,28 +273,28 @@ public class AnalyticsUtils : Singleton<AnalyticsUtils>
         parameters.Add("time", interval);
         parameters.Add("AB", Singleton<GameManager>.Instance.playerData.general.ABNumber);
 
-        UnityEngine.Analytics.Analytics.CustomEvent(characterName, parameters);
+        UnityEngine.Analytics.Analytics.CustomEvent(eventName, parameters);
     }
 
     public void SendDeviceLanguage(string language)
     {
         GameAnalytics.NewDesignEvent("DeviceLanguage:" + language);
         
-        string characterName = "DeviceLanguage";
+        string eventName = "DeviceLanguage";
         Dictionary<string, object> parameters = new Dictionary<string, object>();
         parameters.Add("version", mVersion);
         parameters.Add("platform", Application.platform);
         parameters.Add("soundActive", Singleton<GameManager>.Instance.playerData.general.mSoundsEnabled);
         parameters.Add("language", language);
         
-        UnityEngine.Analytics.Analytics.CustomEvent(characterName, parameters);
+        UnityEngine.Analytics.Analytics.CustomEvent(eventName, parameters);
     }
     
     public void SendGameFlow(string screenName, int eventId, long param = 0)
     {
         GameAnalytics.NewDesignEvent("GameFlow:" + screenName + ":" + eventId + ":" + param);
         
-        string characterName = "GameFlow";
+        string eventName = "GameFlow";
         Dictionary<string, object> parameters = new Dictionary<string, object>();
         parameters.Add("version", mVersion);
         parameters.Add("platform", Application.platform);
@@ -304,14 +304,14 @@ public class AnalyticsUtils : Singleton<AnalyticsUtils>
         parameters.Add("param", param);
         parameters.Add("AB", Singleton<GameManager>.Instance.playerData.general.ABNumber);
 
-        UnityEngine.Analytics.Analytics.CustomEvent(characterName, parameters);
+        UnityEngine.Analytics.Analytics.CustomEvent(eventName, parameters);
     }
 
     public void SendScreenClicks(string screenName, int clicks)
     {
         GameAnalytics.NewDesignEvent("ScreenClicks:" + screenName, clicks);
         
-        string characterName = "ScreenClicks";
+        string eventName = "ScreenClicks";
         Dictionary<string, object> parameters = new Dictionary<string, object>();
         parameters.Add("version", mVersion);
         parameters.Add("platform", Application.platform);
@@ -319,14 +319,14 @@ public class AnalyticsUtils : Singleton<AnalyticsUtils>
         parameters.Add("name", screenName);
         parameters.Add("clicks", clicks);
         parameters.Add("AB", Singleton<GameManager>.Instance.playerData.general.ABNumber);
-        UnityEngine.Analytics.Analytics.CustomEvent(characterName, parameters);
+        UnityEngine.Analytics.Analytics.CustomEvent(eventName, parameters);
     }
     
     public void SendButtonClicked(string screenName, string buttonname)
     {
         GameAnalytics.NewDesignEvent("ButtonClick:" + screenName + ":" + buttonname, 1);
         
-        string characterName = "ButtonClick";
+        string eventName = "ButtonClick";
         Dictionary<string, object> parameters = new Dictionary<string, object>();
         parameters.Add("version", mVersion);
         parameters.Add("platform", Application.platform);
@@ -334,14 +334,14 @@ public class AnalyticsUtils : Singleton<AnalyticsUtils>
         parameters.Add("name", screenName);
         parameters.Add("button", buttonname);
         parameters.Add("AB", Singleton<GameManager>.Instance.playerData.general.ABNumber);
-        UnityEngine.Analytics.Analytics.CustomEvent(characterName, parameters);
+        UnityEngine.Analytics.Analytics.CustomEvent(eventName, parameters);
     }
     
     public void SendRiddleGameProgress(string levelId, string riddleLevel, bool result)
     {
         GameAnalytics.NewDesignEvent("RiddleGameProgress:" + levelId + ":" + riddleLevel + ":" + result, 1);
         
-        string characterName = "RiddleGameProgress";
+        string eventName = "RiddleGameProgress";
         Dictionary<string, object> parameters = new Dictionary<string, object>();
         parameters.Add("version", mVersion);
         parameters.Add("platform", Application.platform);
@@ -349,40 +349,40 @@ public class AnalyticsUtils : Singleton<AnalyticsUtils>
         parameters.Add("levelId", levelId);
         parameters.Add("riddleLevel", riddleLevel);
         parameters.Add("result", result);
-        UnityEngine.Analytics.Analytics.CustomEvent(characterName, parameters);
+        UnityEngine.Analytics.Analytics.CustomEvent(eventName, parameters);
     }
 
     public void SendLightsGameLevelStart (int levelId)
     {
         GameAnalytics.NewDesignEvent("LightsGameLevelStart:" + levelId, 1);
         
-        string characterName = "LightsGameLevelStart";
+        string eventName = "LightsGameLevelStart";
         Dictionary<string, object> parameters = new Dictionary<string, object>();
         parameters.Add("version", mVersion);
         parameters.Add("platform", Application.platform);
         parameters.Add("soundActive", Singleton<GameManager>.Instance.playerData.general.mSoundsEnabled);
         parameters.Add("levelId", levelId);
-        UnityEngine.Analytics.Analytics.CustomEvent(characterName, parameters);
+        UnityEngine.Analytics.Analytics.CustomEvent(eventName, parameters);
     }
 
     public void SendLightsGameLevelSuccess (int levelId)
     {
         GameAnalytics.NewDesignEvent("LightsGameLevelSuccess:" + levelId, 1);
         
-        string characterName = "LightsGameLevelSuccess";
+        string eventName = "LightsGameLevelSuccess";
         Dictionary<string, object> parameters = new Dictionary<string, object>();
         parameters.Add("version", mVersion);
         parameters.Add("platform", Application.platform);
         parameters.Add("soundActive", Singleton<GameManager>.Instance.playerData.general.mSoundsEnabled);
         parameters.Add("levelId", levelId);
-        UnityEngine.Analytics.Analytics.CustomEvent(characterName, parameters);
+        UnityEngine.Analytics.Analytics.CustomEvent(eventName, parameters);
     }
     
     public void SendServerInit(bool success, string errorStr, float time)
     {
         GameAnalytics.NewDesignEvent("ServerInit:" + success);
         
-        string characterName = "ServerInit";
+        string eventName = "ServerInit";
         Dictionary<string, object> parameters = new Dictionary<string, object>();
         parameters.Add("version", mVersion);
         parameters.Add("platform", Application.platform);
@@ -391,93 +391,93 @@ public class AnalyticsUtils : Singleton<AnalyticsUtils>
         parameters.Add("errorStr", errorStr);
         parameters.Add("AB", Singleton<GameManager>.Instance.playerData.general.ABNumber);
 
-        UnityEngine.Analytics.Analytics.CustomEvent(characterName, parameters);
+        UnityEngine.Analytics.Analytics.CustomEvent(eventName, parameters);
     }
     
     public void SendUserSentEmail(bool success, float time)
     {
         GameAnalytics.NewDesignEvent("ServerSendEmail:" + success);
         
-        string characterName = "ServerSendEmail";
+        string eventName = "ServerSendEmail";
         Dictionary<string, object> parameters = new Dictionary<string, object>();
         parameters.Add("version", mVersion);
         parameters.Add("platform", Application.platform);
         parameters.Add("success", success);
         parameters.Add("time", time);
         parameters.Add("AB", Singleton<GameManager>.Instance.playerData.general.ABNumber);
-        UnityEngine.Analytics.Analytics.CustomEvent(characterName, parameters);
+        UnityEngine.Analytics.Analytics.CustomEvent(eventName, parameters);
     }
 
     public void SendAndroidStonlen(string installerName)
     {
         GameAnalytics.NewDesignEvent("AndroidStonlen:" + installerName);
         
-        string characterName = "AndroidStonlen";
+        string eventName = "AndroidStonlen";
         Dictionary<string, object> parameters = new Dictionary<string, object>();
         parameters.Add("version", mVersion);
         parameters.Add("platform", Application.platform);
         parameters.Add("installerName", installerName);
-        UnityEngine.Analytics.Analytics.CustomEvent(characterName, parameters);
+        UnityEngine.Analytics.Analytics.CustomEvent(eventName, parameters);
     }
 
     public void SendABTestingInit(int ABUser)
     {
         GameAnalytics.NewDesignEvent("ABUser:" + ABUser);
         
-        string characterName = "ABUser";
+        string eventName = "ABUser";
         Dictionary<string, object> parameters = new Dictionary<string, object>();
         parameters.Add("version", mVersion);
         parameters.Add("ABUser", ABUser);
         parameters.Add("platform", Application.platform);
-        UnityEngine.Analytics.Analytics.CustomEvent(characterName, parameters);
+        UnityEngine.Analytics.Analytics.CustomEvent(eventName, parameters);
     }
     
     public void SendBHIntActivated (string screenName)
     {
         GameAnalytics.NewDesignEvent("BHint Activated:" + screenName, 1);
         
-        string characterName = "BHint Activated:";
+        string eventName = "BHint Activated:";
         Dictionary<string, object> parameters = new Dictionary<string, object>();
         parameters.Add("version", mVersion);
         parameters.Add("platform", Application.platform);
         parameters.Add("soundActive", Singleton<GameManager>.Instance.playerData.general.mSoundsEnabled);
         parameters.Add("name", screenName);
 
-        UnityEngine.Analytics.Analytics.CustomEvent(characterName, parameters);
+        UnityEngine.Analytics.Analytics.CustomEvent(eventName, parameters);
     }
     
     public void SendPicHIntActivated (string screenName, int hintIndex)
     {
         GameAnalytics.NewDesignEvent("Pic Hint Activated:" + screenName + ":" + hintIndex , 1);
         
-        string characterName = "Pic Hint Activated:";
+        string eventName = "Pic Hint Activated:";
         Dictionary<string, object> parameters = new Dictionary<string, object>();
         parameters.Add("version", mVersion);
         parameters.Add("platform", Application.platform);
         parameters.Add("hintIndex", hintIndex);
         parameters.Add("name", screenName);
         
-        UnityEngine.Analytics.Analytics.CustomEvent(characterName, parameters);
+        UnityEngine.Analytics.Analytics.CustomEvent(eventName, parameters);
     }
 
     public void SendErrorReport(string errorStr)
     {
         GameAnalytics.NewDesignEvent("ErrorReport:" + errorStr, 1);
         
-        string characterName = "ErrorReport:";
+        string eventName = "ErrorReport:";
         Dictionary<string, object> parameters = new Dictionary<string, object>();
         parameters.Add("version", mVersion);
         parameters.Add("platform", Application.platform);
         parameters.Add("errorStr", errorStr);
         
-        UnityEngine.Analytics.Analytics.CustomEvent(characterName, parameters);
+        UnityEngine.Analytics.Analytics.CustomEvent(eventName, parameters);
     }
     
     public void SendBossGameStat(int tryIndex, int level, bool result)
     {
         GameAnalytics.NewDesignEvent("BossGameStat:" + tryIndex + ":" + level + ":" + result, 1);
         
-        string characterName = "BossGameStat:";
+        string eventName = "BossGameStat:";
         Dictionary<string, object> parameters = new Dictionary<string, object>();
         parameters.Add("version", mVersion);
         parameters.Add("platform", Application.platform);
@@ -485,6 +485,6 @@ public class AnalyticsUtils : Singleton<AnalyticsUtils>
         parameters.Add("level", level);
         parameters.Add("result", result);
         
-        UnityEngine.Analytics.Analytics.CustomEvent(characterName, parameters);
+        UnityEngine.Analytics.Analytics.CustomEvent(eventName, parameters);
     }
 }

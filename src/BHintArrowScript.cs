@@ -3,15 +3,15 @@ using UnityEngine;
 public class BHintArrowScript : BHintsBase
 {
     	/// <summary>
-    	/// param counts quarter turns, for example 3 gives 270°. The angle is set, not added.
+    	/// For example, 3 quarter turns give 270°. The angle is set, not added.
     	/// </summary>
-    	public override void ShowHintCircle(float startTime, int param)
+    	public override void ShowHintCircle(float startTime, int quarterTurns)
 	{
 		if(hintImage != null)
 		{
-			hintImage.transform.eulerAngles = new Vector3(0, 0, param * 90);
+			hintImage.transform.eulerAngles = new Vector3(0, 0, quarterTurns * 90);
 		}
 
-		base.ShowHintCircle(startTime, param);
+		base.ShowHintCircle(startTime, quarterTurns);
 	}
 }

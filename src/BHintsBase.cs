@@ -26,7 +26,7 @@ public class BHintsBase : MonoBehaviour
         hintImage.enabled = false;
     }
 
-    public virtual void ShowHintCircle(float startTime, int param)
+    public virtual void ShowHintCircle(float startTime, int quarterTurns)
     {
         mStartTime = startTime;
         mShowing = true;

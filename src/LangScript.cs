@@ -11,9 +11,9 @@ public class LangScript {
     {
         // All languages are read from one XML resource. Each child of the root is named after a
         // language and holds entries with a "name" attribute.
-        TextAsset forsale = (TextAsset)Resources.Load("Languages/languages_texts", typeof(TextAsset));
+        TextAsset languagesAsset = (TextAsset)Resources.Load("Languages/languages_texts", typeof(TextAsset));
         XmlDocument doc = new XmlDocument();
-        doc.LoadXml(forsale.text);
+        doc.LoadXml(languagesAsset.text);
 
         // The table is replaced before the lookup, so an unknown language leaves it empty until
         // the fallback call refills it.
