@@ -12,9 +12,9 @@ public class LightScript: MonoBehaviour{
 	private bool mSwitchOn;
 	private static float SWITCH_TIME = 0.25f;
 
-	private float mLightChaneTimeCount;
+	private float mLightChangeTimeCount;
 	private float mLightChangeTargetAlphaValue;
-	private float mLighyChangeSourceAlphaValue;
+	private float mLightChangeSourceAlphaValue;
 	private static float LIGHT_CHANGE_TIME = 0.7f;
 	private float mLightChangeStepChange;
 
@@ -35,7 +35,7 @@ public class LightScript: MonoBehaviour{
 		mSwitchTimeCount = SWITCH_TIME;
 		// Each switch stops the flicker and any change under way; only a switch-on starts it again.
 		StopAllCoroutines();
-		mLightChaneTimeCount = 0;
+		mLightChangeTimeCount = 0;
 		if (mSwitchOn) {
 			StartCoroutine(MakeLightEffect());
 		}
@@ -47,8 +47,8 @@ public class LightScript: MonoBehaviour{
 			// Every 1 to 2 s a new alpha in 0.8 to 1.0 is picked, and the glow eases toward it
 			// over LIGHT_CHANGE_TIME.
 			mLightChangeTargetAlphaValue = Random.Range(0.8f, 1.0f);
-			mLighyChangeSourceAlphaValue = mLightOnImage.color.a;
-			mLightChaneTimeCount = LIGHT_CHANGE_TIME;
+			mLightChangeSourceAlphaValue = mLightOnImage.color.a;
+			mLightChangeTimeCount = LIGHT_CHANGE_TIME;
 		}
 	}
 
@@ -65,14 +65,14 @@ public class LightScript: MonoBehaviour{
 			mLightOnImage.color = new Color(mLightOnImage.color.r, mLightOnImage.color.g, mLightOnImage.color.b, mSwitchOn?1 - lFraction: lFraction);
 		}
 
-		if (mLightChaneTimeCount > 0) {
-			mLightChaneTimeCount -= Time.deltaTime;
-			if (mLightChaneTimeCount <= 0) {
-				mLightChaneTimeCount = 0;
+		if (mLightChangeTimeCount > 0) {
+			mLightChangeTimeCount -= Time.deltaTime;
+			if (mLightChangeTimeCount <= 0) {
+				mLightChangeTimeCount = 0;
 			}
 			// This is a linear blend. With source 0.9, target 0.8 and 0.35 s left, alpha = 0.9 +
 			// 0.5 * (-0.1) = 0.85.
-			float lAlphaValue = mLighyChangeSourceAlphaValue + (1.0f - mLightChaneTimeCount / LIGHT_CHANGE_TIME) * (mLightChangeTargetAlphaValue - mLighyChangeSourceAlphaValue);
+			float lAlphaValue = mLightChangeSourceAlphaValue + (1.0f - mLightChangeTimeCount / LIGHT_CHANGE_TIME) * (mLightChangeTargetAlphaValue - mLightChangeSourceAlphaValue);
 			mLightOnImage.color = new Color(mLightOnImage.color.r, mLightOnImage.color.g, mLightOnImage.color.b, lAlphaValue);
 		}
 	}

@@ -210,7 +210,7 @@ public class OpeningScreenManager: ScreenBaseScript {
 		// Continuing into screen 27 or 10 first rebuilds the earlier room flags those screens rely
 		// on. 27 also sets screen 26 as visited, on top of everything the screen 10 case sets.
 		if (GameManager.Instance.playerData.general.lastScreenPlayed == 27) {
-			RetrieveScreen26Save7State();
+			RetrieveScreen26SaveState();
 		}
 		else if (GameManager.Instance.playerData.general.lastScreenPlayed == 10) {
 			RetrieveScreen9SaveState();
@@ -221,7 +221,7 @@ public class OpeningScreenManager: ScreenBaseScript {
 		AnalyticsUtils.Instance.SendButtonClicked(gameObject.name, AnalyticsUtils.BUTTON__CONTINUE);
 	}
 
-	private void RetrieveScreen26Save7State() {
+	private void RetrieveScreen26SaveState() {
 		GameManager.Instance.screen26State.firstTimeOnScreen = false;
 		GameManager.Instance.screen10State.FirstTimeOnScreen = false;
 		GameManager.Instance.screen9State.FirstTimeOnScreen = false;
@@ -366,7 +366,7 @@ public class OpeningScreenManager: ScreenBaseScript {
 		});
 
 		GameObject.Find("SettingsButton8").GetComponent<Button>().onClick.AddListener(() => {
-			RetrieveScreen26Save7State();
+			RetrieveScreen26SaveState();
 			ScreensManager.Instance.SetScreen(27);
 		});
 

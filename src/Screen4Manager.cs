@@ -27,13 +27,13 @@ public class Screen4Manager : ScreenBaseScript
 	private Sprite[] mSymbolsSprite;
 	private int[] mGameButtonStates;
 	private int[] mGameButtonWinStates;
-	private int[] mGameButtonNeedHelptates;
+	private int[] mGameButtonNeedHelpStates;
 
 	private bool mBElevatorNotWorking;
 	
 	private bool mBWinGame;
 
-	private bool mPlayedBoxGameAtLeasetOnce;
+	private bool mPlayedBoxGameAtLeastOnce;
 	private bool mStateUserNeedHelpWithRiddleOrder;
 	private bool mStateUserHasSeenFirstRiddleHint;
 
@@ -106,7 +106,7 @@ public class Screen4Manager : ScreenBaseScript
 		// Matching this arrangement counts as almost solved: it holds the same symbols as the
 		// winning one with the first three in a different order, and it triggers the half-solution
 		// hint.
-		mGameButtonNeedHelptates = new int[] {1, 2, 0, 3, 4};
+		mGameButtonNeedHelpStates = new int[] {1, 2, 0, 3, 4};
 
 		mHeroGAFMovieClip = GameObject.Find("hero4_baked").GetComponent<GAFBakedMovieClip>();
 		mLightGAFMovieClip = GameObject.Find("light4_baked").GetComponent<GAFBakedMovieClip>();
@@ -202,7 +202,7 @@ public class Screen4Manager : ScreenBaseScript
 		
 		mBWinGame = false;
 
-		mPlayedBoxGameAtLeasetOnce = false;
+		mPlayedBoxGameAtLeastOnce = false;
 		mStateUserNeedHelpWithRiddleOrder = false;
 		mStateUserHasSeenFirstRiddleHint = false;
 
@@ -364,7 +364,7 @@ public class Screen4Manager : ScreenBaseScript
 				mBoxGAFMovieClip.settings.wrapMode = GAFWrapMode.Once;
 				mBoxGAFMovieClip.setSequence("in");
 
-				mPlayedBoxGameAtLeasetOnce = true;
+				mPlayedBoxGameAtLeastOnce = true;
 
 				ShowONGoingAnimation();
 				break;
@@ -549,7 +549,7 @@ public class Screen4Manager : ScreenBaseScript
 			bool needHelp = true;
 			for (int i = 0; i < mGameButtonStates.Length; ++i)
 			{
-				if (mGameButtonStates[i] != mGameButtonNeedHelptates[i])
+				if (mGameButtonStates[i] != mGameButtonNeedHelpStates[i])
 				{
 					needHelp = false;
 					break;
@@ -583,7 +583,7 @@ public class Screen4Manager : ScreenBaseScript
 		{
 			hintIndex = HintsManager.SCREEN4__HALF_SOLUTION;
 		}
-		else if (mPlayedBoxGameAtLeasetOnce)
+		else if (mPlayedBoxGameAtLeastOnce)
 		{
 			hintIndex = HintsManager.SCREEN4__KEY_UNLOCKS_LOCK;
 
