@@ -163,14 +163,14 @@ public class Debug : Singleton<Debug>
 
 		// A null color falls back to white, because the Unity draw call needs an actual Color
 		// value.
-		Color color2 = (color == null) ? Color.white : (Color)color;
-		UnityEngine.Debug.DrawLine(start, end, color2, duration, depthTest);
+		Color drawColor = (color == null) ? Color.white : (Color)color;
+		UnityEngine.Debug.DrawLine(start, end, drawColor, duration, depthTest);
 	}
 
 	public static void DrawRay (Vector3 start, Vector3 dir, Nullable<Color> color, float duration, bool depthTest) {
 
-		Color color2 = (color == null) ? Color.white : (Color)color;
-		UnityEngine.Debug.DrawRay(start, dir, color2, duration, depthTest);
+		Color drawColor = (color == null) ? Color.white : (Color)color;
+		UnityEngine.Debug.DrawRay(start, dir, drawColor, duration, depthTest);
 	}
 
 	public static void Break () {
